@@ -6,7 +6,7 @@ namespace PrinoVex.Recovery.Email
     using Redemption;
 
     [Serializable]
-    public class PSTReader32Bit : PSTReaderManager
+    public partial class PSTReader32Bit : PSTReaderManager
     {
         #region Methods: Public
 

@@ -20,7 +20,7 @@ namespace PrinoVex.Recovery.Email
     /// This class will help to read the content of pst file.
     /// </summary>
     [Serializable]
-    public class PSTReader64Bit : PSTReaderManager
+    public partial class PSTReader64Bit : PSTReaderManager
     {
         #region Functional implementation to convert EmailItem into Redemption RDOMail
 

@@ -61,7 +61,7 @@ namespace PrinoVex.Recovery.PST
         private ToolStripButton Menu_ContactSupport;
         private ToolStripSeparator toolStripSeparator8;
         private ToolStripButton Menu_Close;
-        private ImageList mainImages;
+        internal ImageList mainImages;
         private ToolStripMenuItem checkPrerequisiteToolStripMenuItem;
         private ToolStripButton Menu_ExportAsEML;
         private ToolStripButton Menu_ExportAsMSG;
@@ -224,7 +224,7 @@ namespace PrinoVex.Recovery.PST
 
         //To initialize the User Control
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void initUserControl()
+        void initUserControl(PSTReaderManager p_objLoadedReader = null)
         {
             try
             {
@@ -241,7 +241,7 @@ namespace PrinoVex.Recovery.PST
                 m_objMainCntrl.Dock = DockStyle.Fill;
                 panelForUsrControl.Controls.Add(m_objMainCntrl);
                 disableAllControls();
-                m_objMainCntrl.Init();
+                m_objMainCntrl.Init(p_objLoadedReader);
                 m_iSelectedOption = -1;
             }
             catch (Exception ex)
@@ -259,6 +259,10 @@ namespace PrinoVex.Recovery.PST
             if (se.StrStatus == "Export completed successfully.")
             {
                 closeToolStripMenuItem_Click(sender, new EventArgs());
+                if (sender != m_objMainCntrl)
+                {
+                    return;
+                }
             }
             if (!progressBar.Visible)
             {
@@ -316,7 +320,7 @@ namespace PrinoVex.Recovery.PST
 
         //Check whether the folder is valid for the folder tree view
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool checkAnyValidFolder(Folder p_ParentFolderObj)
+        internal static bool checkAnyValidFolder(Folder p_ParentFolderObj)
         {
             int iCounter = 0;
             bool bFlag = true;
@@ -369,7 +373,7 @@ namespace PrinoVex.Recovery.PST
         //Fill function for folder tree view
         //(Function is called recusively to display sub folder as well)
         [MethodImpl(MethodImplOptions.NoInlining)]
-        bool addFolder(Folder p_ParentFolderObj, TreeNode parentNode)
+        internal bool addFolder(Folder p_ParentFolderObj, TreeNode parentNode)
         {
             Folder childFolderObj = null;
             int iCounter;
@@ -411,7 +415,7 @@ namespace PrinoVex.Recovery.PST
 
         //To get the image related to folder type
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static String getFolderImageTag(Folder p_folderObj)
+        internal static String getFolderImageTag(Folder p_folderObj)
         {
             String folderName = p_folderObj.Name;
             String folderType = "";
@@ -510,6 +514,48 @@ namespace PrinoVex.Recovery.PST
             }
         }
 
+        //Pick the PST file to scan
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        bool browse()
+        {
+            OpenFileDialog openPSTDialogObj = new OpenFileDialog();
+            openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
+            openPSTDialogObj.Title = "Open PST File";
+            bool bFlag = openPSTDialogObj.ShowDialog() == DialogResult.OK;
+            if (bFlag)
+            {
+                m_StrFilePath = openPSTDialogObj.FileName;
+                SetHeaderTitle();
+                RecentFiles.Add(m_StrFilePath);
+            }
+            openPSTDialogObj.Dispose();
+            return bFlag;
+        }
+
+        //Scan a file chosen under Recent files
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void RecentFiles_Click(string p_strFilePath)
+        {
+            if (m_bWorkInProgressFlag)
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            if (!string.IsNullOrEmpty(m_StrFilePath))
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            m_StrFilePath = p_strFilePath;
+            SetHeaderTitle();
+            RecentFiles.Add(m_StrFilePath);
+            if (Company_Name.ToUpper() == "QUARENOR")
+            {
+                panelForUsrControl.Controls.Clear();
+            }
+            initUserControl();
+        }
+
         //Menu option for open scan
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void openScanToolStripMenuItem_Click(object sender, EventArgs e)
@@ -519,11 +565,38 @@ namespace PrinoVex.Recovery.PST
                 Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
                 return;
             }
+            if (!string.IsNullOrEmpty(m_StrFilePath))
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            OpenFileDialog openScanDialogObj = new OpenFileDialog();
+            openScanDialogObj.Filter = "Saved scan(*.ssf)|*.ssf";
+            openScanDialogObj.Title = "Open Scan";
+            if (openScanDialogObj.ShowDialog() == DialogResult.OK)
+            {
+                PSTReaderManager pstReaderObj = loadScan(openScanDialogObj.FileName);
+                if (pstReaderObj == null)
+                {
+                    Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "The selected file is not a valid saved scan.", Choice.OK, IconType.INFORMATION);
+                }
+                else
+                {
+                    m_StrFilePath = pstReaderObj.FilePath;
+                    SetHeaderTitle();
+                    if (Company_Name.ToUpper() == "QUARENOR")
+                    {
+                        panelForUsrControl.Controls.Clear();
+                    }
+                    initUserControl(pstReaderObj);
+                }
+            }
+            openScanDialogObj.Dispose();
         }
 
         //To Load the Scan file
         [MethodImpl(MethodImplOptions.NoInlining)]
-        PSTReader32Bit loadScan(string fileName)
+        internal PSTReaderManager loadScan(string fileName)
         {
             if (m_bWorkInProgressFlag)
             {
@@ -531,13 +604,13 @@ namespace PrinoVex.Recovery.PST
                 return null;
             }
             Stream stream = null;
-            PSTReader32Bit pstReaderObj = null;
+            PSTReaderManager pstReaderObj = null;
             try
             {
                 System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
                 int i = (int)formatter.Deserialize(stream);
-                pstReaderObj = (PSTReader32Bit)formatter.Deserialize(stream);
+                pstReaderObj = (PSTReaderManager)formatter.Deserialize(stream);
             }
             catch
             {
@@ -555,7 +628,7 @@ namespace PrinoVex.Recovery.PST
 
         //Save current scan to disk
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void saveScan(PSTReader32Bit p_pstReaderObj, string fileName)
+        internal void saveScan(PSTReaderManager p_pstReaderObj, string fileName)
         {
             if (m_bWorkInProgressFlag)
             {
@@ -567,6 +640,7 @@ namespace PrinoVex.Recovery.PST
             {
                 System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 stream = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None);
+                formatter.Serialize(stream, p_pstReaderObj.FileFormat);
                 formatter.Serialize(stream, p_pstReaderObj);
             }
             catch (Exception ex)
@@ -1226,6 +1300,16 @@ namespace PrinoVex.Recovery.PST
         [MethodImpl(MethodImplOptions.NoInlining)]
         void Menu_SaveScan_Click(object sender, EventArgs e)
         {
+            SaveFileDialog saveScanDialogObj = new SaveFileDialog();
+            saveScanDialogObj.DefaultExt = "ssf";
+            saveScanDialogObj.Filter = "Saved scan(*.ssf)|*.ssf";
+            saveScanDialogObj.AddExtension = true;
+            saveScanDialogObj.Title = "Save Scan";
+            if (saveScanDialogObj.ShowDialog() == DialogResult.OK)
+            {
+                saveScan(pstReaderGenericObj, saveScanDialogObj.FileName);
+            }
+            saveScanDialogObj.Dispose();
         }
 
 
@@ -1628,7 +1712,7 @@ namespace PrinoVex.Recovery.PST
 
         //To Paint the columns of data grid with icons
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void contentGrid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
+        internal void contentGrid_CellPainting(object sender, DataGridViewCellPaintingEventArgs e)
         {
             if (e.ColumnIndex == 0 && e.RowIndex >= 0)
             {
@@ -1690,12 +1774,12 @@ namespace PrinoVex.Recovery.PST
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void contentGrid_MouseEnter(object sender, EventArgs e)
+        internal void contentGrid_MouseEnter(object sender, EventArgs e)
         {
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void contentGrid_MouseLeave(object sender, EventArgs e)
+        internal void contentGrid_MouseLeave(object sender, EventArgs e)
         {
             progressStatusLabel.Text = m_strStatusBeforeMouseEnter;
         }

@@ -1,0 +1,536 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Net;
+using System.Runtime.CompilerServices;
+using System.Text;
+using System.Text.RegularExpressions;
+using System.Threading;
+using System.Windows.Forms;
+using Redemption;
+using PSTReaderLib;
+using PrinoVex.UIFramework;
+using PrinoVex.Gadgets;
+using PrinoVex.Recovery.Email;
+
+namespace PrinoVex.Recovery.PST
+{
+    public class StatusEventArgs : EventArgs
+    {
+        public string StrStatus;
+        public int StatusPercent;
+
+        public StatusEventArgs(string p_strStatus, int p_iPercent)
+        {
+            StrStatus = p_strStatus;
+            StatusPercent = p_iPercent;
+        }
+    }
+
+    public class CancelExportEventArgs : EventArgs
+    {
+    }
+
+    /// <summary>
+    /// Scans a PST file and shows what was recovered: the folder tree, the items of the selected
+    /// folder and a preview of the selected item; saves the checked folders (RecoverAs).
+    /// </summary>
+    public partial class MainControl : UserControl
+    {
+        public delegate void StatusHandler(object sender, StatusEventArgs se);
+        public event StatusHandler Status;
+
+        public delegate void CloseFileEventHandler(object sender, EventArgs e);
+        public event CloseFileEventHandler CloseFile;
+
+        private static readonly log4net.ILog m_objLogFile = log4net.LogManager.GetLogger("EmailRecoveryPSTUI");
+
+        // Bytes in a GB of SpiltBySize.PSTSize: the split limit is PSTSize * m_lBytesPerGB.
+        internal static long m_lBytesPerGB = 1L << 30;
+
+        private string m_strFilePath;
+        private FrmMain m_FrmMainObj;
+        private volatile bool m_bCancel;
+        private int m_iLastPercent;
+
+        public MainControl(string p_strFilePath, FrmMain p_FrmMainObj)
+        {
+            InitializeComponent();
+            m_strFilePath = p_strFilePath;
+            m_FrmMainObj = p_FrmMainObj;
+            folderTree.ImageList = p_FrmMainObj.mainImages;
+            contentGrid.CellPainting += p_FrmMainObj.contentGrid_CellPainting;
+            contentGrid.MouseEnter += p_FrmMainObj.contentGrid_MouseEnter;
+            contentGrid.MouseLeave += p_FrmMainObj.contentGrid_MouseLeave;
+            p_FrmMainObj.CancelExport += cancelExport;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        protected override void Dispose(bool disposing)
+        {
+            if (disposing)
+            {
+                m_bCancel = true;
+                m_FrmMainObj.CancelExport -= cancelExport;
+                if (components != null)
+                {
+                    components.Dispose();
+                }
+            }
+            base.Dispose(disposing);
+        }
+
+        /// <summary>
+        /// Scans the file in the background, or shows p_objReader, a scan already loaded.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void Init(PSTReaderManager p_objReader = null)
+        {
+            m_bCancel = false;
+            if (p_objReader != null)
+            {
+                showScan(p_objReader, "Scan loaded successfully.");
+                return;
+            }
+            Thread objThread = new Thread(scanFile);
+            objThread.IsBackground = true;
+            objThread.Start();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void cancelExport(object sender, CancelExportEventArgs ce)
+        {
+            m_bCancel = true;
+        }
+
+        // Calls p_Method on the form's thread unless the work was stopped; a failure is logged.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        object invokeUI(Delegate p_Method, params object[] p_objArgs)
+        {
+            try
+            {
+                if (!m_bCancel)
+                {
+                    return Invoke(p_Method, p_objArgs);
+                }
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Fatal(ex.Message);
+                m_objLogFile.Fatal(ex.StackTrace);
+            }
+            return null;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void raiseStatus(string p_strStatus, int p_iPercent)
+        {
+            invokeUI(new Action<string, int>(fireStatus), p_strStatus, p_iPercent);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void fireStatus(string p_strStatus, int p_iPercent)
+        {
+            if (Status != null && !m_bCancel)
+            {
+                Status(this, new StatusEventArgs(p_strStatus, p_iPercent));
+            }
+        }
+
+        // Raises Status when the percent has changed.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void reportProgress(string p_strStatus, int p_iPercent)
+        {
+            if (p_iPercent != m_iLastPercent)
+            {
+                m_iLastPercent = p_iPercent;
+                raiseStatus(p_strStatus, p_iPercent);
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void scanFile()
+        {
+            int iFileFormat = 0;
+            string strStatus = "Scanning " + Path.GetFileName(m_strFilePath) + "...";
+            m_iLastPercent = -1;
+            raiseStatus(strStatus, 0);
+            while (true)
+            {
+                try
+                {
+                    PSTReaderManager objReader = PSTReaderManager.Scan(m_strFilePath, iFileFormat, p => reportProgress(strStatus, Math.Min(p, 99)), () => m_bCancel);
+                    if (objReader != null)
+                    {
+                        invokeUI(new Action<PSTReaderManager, string>(showScan), objReader, "Scan completed successfully.");
+                    }
+                    return;
+                }
+                catch (UnknownPSTFormatException)
+                {
+                    iFileFormat = (int)(invokeUI(new Func<int>(askFileFormat)) ?? 0);
+                    if (iFileFormat == 0)
+                    {
+                        return;
+                    }
+                }
+                catch (Exception ex)
+                {
+                    m_objLogFile.Fatal(ex.Message);
+                    m_objLogFile.Fatal(ex.StackTrace);
+                    invokeUI(new Action<string>(refuseFile), ex is InvalidPSTFileException ? ex.Message : "The selected file is not a valid PST file.");
+                    return;
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        int askFileFormat()
+        {
+            using (FileFormatSelector objSelector = new FileFormatSelector())
+            {
+                objSelector.ShowDialog(m_FrmMainObj);
+                return objSelector.FileFormat;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void refuseFile(string p_strMessage)
+        {
+            Util.ShowAlert(Settings.GetSettingValue("BrandName"), Settings.GetSettingValue("AppName"), p_strMessage, Choice.OK, IconType.INFORMATION);
+            if (CloseFile != null)
+            {
+                CloseFile(m_FrmMainObj, EventArgs.Empty);
+            }
+        }
+
+        // Fills the folder tree with the scan result through FrmMain's addFolder.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void showScan(PSTReaderManager p_objReader, string p_strStatus)
+        {
+            FrmMain.pstReaderGenericObj = p_objReader;
+            m_strFilePath = p_objReader.FilePath;
+            Folder objRoot = p_objReader.RootFolder;
+            string strName = string.IsNullOrEmpty(objRoot.Name) ? Path.GetFileNameWithoutExtension(m_strFilePath) : objRoot.Name;
+            string strImgTag = FrmMain.getFolderImageTag(objRoot);
+            folderTree.Nodes.Clear();
+            TreeNode objMailbox = folderTree.Nodes.Add(strName, strName, strImgTag, strImgTag);
+            objMailbox.Tag = objRoot;
+            m_FrmMainObj.addFolder(objRoot, objMailbox);
+            objMailbox.Expand();
+            raiseStatus(p_strStatus, 100);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void checkNodes(TreeNode p_Node, bool p_bChecked)
+        {
+            foreach (TreeNode objChild in p_Node.Nodes)
+            {
+                objChild.Checked = p_bChecked;
+                checkNodes(objChild, p_bChecked);
+            }
+        }
+
+        /// <summary>
+        /// Whether any node below p_Node is checked.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static bool checkAnySelectedNode(TreeNode p_Node)
+        {
+            foreach (TreeNode objChild in p_Node.Nodes)
+            {
+                if (objChild.Checked || checkAnySelectedNode(objChild))
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void folderTree_AfterCheck(object sender, TreeViewEventArgs e)
+        {
+            if (e.Action != TreeViewAction.Unknown)
+            {
+                checkNodes(e.Node, e.Node.Checked);
+            }
+        }
+
+        // Lists the items of the selected folder.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void folderTree_AfterSelect(object sender, TreeViewEventArgs e)
+        {
+            contentGrid.Rows.Clear();
+            showPreview(null);
+            Folder objFolder = e.Node.Tag as Folder;
+            if (objFolder == null || objFolder.Items == null)
+            {
+                return;
+            }
+            foreach (OutlookItem objItem in objFolder.Items)
+            {
+                DateTime dtDate = objItem.ReceivedTime != OutlookItem.NoDate ? objItem.ReceivedTime : objItem.SentOn != OutlookItem.NoDate ? objItem.SentOn : objItem.CreationTime;
+                int iRow = contentGrid.Rows.Add(objItem.MessageClass, objItem.SenderName, objItem.Subject, dtDate != OutlookItem.NoDate ? dtDate.ToString("g") : "");
+                contentGrid.Rows[iRow].Tag = objItem;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void contentGrid_SelectionChanged(object sender, EventArgs e)
+        {
+            showPreview(contentGrid.CurrentRow == null ? null : contentGrid.CurrentRow.Tag as OutlookItem);
+        }
+
+        // Shows the headers, the body (plain text, else the HTML's text) and the attachments' names.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void showPreview(OutlookItem p_objItem)
+        {
+            if (p_objItem == null)
+            {
+                previewHeader.Text = previewBody.Text = previewAttachments.Text = "";
+                return;
+            }
+            DateTime dtDate = p_objItem.SentOn != OutlookItem.NoDate ? p_objItem.SentOn : p_objItem.ReceivedTime;
+            previewHeader.Text = "From: " + p_objItem.SenderName + (string.IsNullOrEmpty(p_objItem.SenderEmailAddress) ? "" : " <" + p_objItem.SenderEmailAddress + ">")
+                + "\nTo: " + p_objItem.To + "\nCc: " + p_objItem.CC + "\nSubject: " + p_objItem.Subject
+                + "\nDate: " + (dtDate != OutlookItem.NoDate ? dtDate.ToString("f") : "");
+            string strBody = p_objItem.Body;
+            if (string.IsNullOrEmpty(strBody))
+            {
+                strBody = p_objItem.HTMLBody;
+                if (string.IsNullOrEmpty(strBody) && p_objItem.ByteArrHtmlBody != null)
+                {
+                    strBody = Encoding.UTF8.GetString(p_objItem.ByteArrHtmlBody);
+                }
+                strBody = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(strBody ?? "", @"(?is)<(style|script|head)\b.*?</\1>|<!--.*?-->", ""), @"(?s)<[^>]*>", ""));
+                strBody = Regex.Replace(strBody, @"[ \t\r]*\n\s*\n\s*", "\n\n").Trim();
+            }
+            previewBody.Text = strBody.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
+            List<string> objNames = new List<string>();
+            if (p_objItem.Attachments != null)
+            {
+                foreach (Attachment objAttachment in p_objItem.Attachments)
+                {
+                    objNames.Add(string.IsNullOrEmpty(objAttachment.FileName) ? objAttachment.DisplayName : objAttachment.FileName);
+                }
+            }
+            previewAttachments.Text = objNames.Count > 0 ? "Attachments: " + string.Join("; ", objNames) : "";
+        }
+
+        // The checked folders with the path of folder names that leads to each below the mailbox.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void collectCheckedFolders(TreeNode p_Node, List<string> p_objPath, List<KeyValuePair<string[], Folder>> p_objFolders)
+        {
+            if (p_Node.Checked && p_Node.Tag is Folder)
+            {
+                p_objFolders.Add(new KeyValuePair<string[], Folder>(p_objPath.ToArray(), (Folder)p_Node.Tag));
+            }
+            foreach (TreeNode objChild in p_Node.Nodes)
+            {
+                p_objPath.Add(objChild.Text);
+                collectCheckedFolders(objChild, p_objPath, p_objFolders);
+                p_objPath.RemoveAt(p_objPath.Count - 1);
+            }
+        }
+
+        /// <summary>
+        /// Saves the items of the checked folders in the background: 1 one PST file at p_strPath,
+        /// 2 PST files split by SpiltBySize.PSTSize in the folder p_strPath, 3 EML and 4 MSG files
+        /// in a folder tree under p_strPath.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void RecoverAs(int p_iOption, string p_strPath)
+        {
+            List<KeyValuePair<string[], Folder>> objFolders = new List<KeyValuePair<string[], Folder>>();
+            collectCheckedFolders(folderTree.Nodes[0], new List<string>(), objFolders);
+            m_bCancel = false;
+            Thread objThread = new Thread(() => recover(p_iOption, p_strPath, objFolders));
+            objThread.IsBackground = true;
+            objThread.Start();
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void recover(int p_iOption, string p_strPath, List<KeyValuePair<string[], Folder>> p_objFolders)
+        {
+            PSTReaderManager objReader = FrmMain.pstReaderGenericObj;
+            int iFormat = objReader.FileFormat == 1 ? 3 : 2;
+            long lLimit = SpiltBySize.PSTSize * m_lBytesPerGB;
+            int iTotal = 0, iDone = 0, iStoreNo = 1;
+            string strStorePath = p_iOption == 1 ? p_strPath : p_iOption == 2 ? splitStorePath(p_strPath, iStoreNo) : Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pst");
+            RDOSession objSession = null;
+            RDOStore objStore = null;
+            Dictionary<string, RDOFolder> objMadeFolders = new Dictionary<string, RDOFolder>();
+            m_iLastPercent = -1;
+            try
+            {
+                File.Delete(strStorePath);
+                objSession = new RDOSession();
+                objStore = objSession.LogonPstStore(strStorePath, iFormat, Path.GetFileNameWithoutExtension(strStorePath));
+                foreach (KeyValuePair<string[], Folder> objPair in p_objFolders)
+                {
+                    iTotal += objPair.Value.Items.Count;
+                }
+                raiseStatus("Exporting...", 0);
+                foreach (KeyValuePair<string[], Folder> objPair in p_objFolders)
+                {
+                    string strDir = p_strPath;
+                    foreach (string strName in objPair.Key)
+                    {
+                        strDir = Path.Combine(strDir, safeName(strName));
+                    }
+                    if (p_iOption > 2)
+                    {
+                        Directory.CreateDirectory(strDir);
+                    }
+                    else
+                    {
+                        getFolder(objStore, objMadeFolders, objPair.Key);
+                    }
+                    foreach (OutlookItem objItem in objPair.Value.Items)
+                    {
+                        if (m_bCancel)
+                        {
+                            return;
+                        }
+                        try
+                        {
+                            if (p_iOption == 2 && new FileInfo(strStorePath).Length >= lLimit)
+                            {
+                                objSession.Logoff();
+                                strStorePath = splitStorePath(p_strPath, ++iStoreNo);
+                                objSession = new RDOSession();
+                                objStore = objSession.LogonPstStore(strStorePath, iFormat, Path.GetFileNameWithoutExtension(strStorePath));
+                                objMadeFolders.Clear();
+                            }
+                            RDOFolder objFolder = p_iOption > 2 ? objStore.IPMRootFolder : getFolder(objStore, objMadeFolders, objPair.Key);
+                            RDOMail objMail = convertItem(objReader, objItem, objFolder, objPair.Value);
+                            if (p_iOption == 3)
+                            {
+                                objMail.SaveAs(uniquePath(strDir, objItem.Subject, ".eml"), rdoSaveAsType.olRFC822);
+                            }
+                            else if (p_iOption == 4)
+                            {
+                                objMail.SaveAs(uniquePath(strDir, objItem.Subject, ".msg"), rdoSaveAsType.olMSG);
+                            }
+                            else
+                            {
+                                objMail.Save();
+                            }
+                        }
+                        catch (Exception ex)
+                        {
+                            m_objLogFile.Fatal(ex.Message);
+                            m_objLogFile.Fatal(ex.StackTrace);
+                        }
+                        reportProgress("Exporting...", Math.Min(99, ++iDone * 100 / iTotal));
+                    }
+                }
+                objSession.Logoff();
+                objSession = null;
+                raiseStatus("Export completed successfully.", 100);
+            }
+            catch (Exception ex)
+            {
+                m_objLogFile.Fatal(ex.Message);
+                m_objLogFile.Fatal(ex.StackTrace);
+                raiseStatus("Export failed: " + ex.Message, 100);
+            }
+            finally
+            {
+                if (objSession != null)
+                {
+                    objSession.Logoff();
+                }
+                if (p_iOption > 2)
+                {
+                    File.Delete(strStorePath);
+                }
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        string splitStorePath(string p_strDir, int p_iStoreNo)
+        {
+            return Path.Combine(p_strDir, Path.GetFileNameWithoutExtension(m_strFilePath) + "_" + p_iStoreNo + ".pst");
+        }
+
+        // The folder at p_strNames under the store's root, made with its parents when missing.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static RDOFolder getFolder(RDOStore p_objStore, Dictionary<string, RDOFolder> p_objMadeFolders, string[] p_strNames)
+        {
+            RDOFolder objFolder = p_objStore.IPMRootFolder;
+            string strKey = "";
+            foreach (string strName in p_strNames)
+            {
+                strKey += "\\" + strName;
+                RDOFolder objChild;
+                if (!p_objMadeFolders.TryGetValue(strKey, out objChild))
+                {
+                    objChild = objFolder.Folders.Add(strName);
+                    p_objMadeFolders.Add(strKey, objChild);
+                }
+                objFolder = objChild;
+            }
+            return objFolder;
+        }
+
+        // A new item of the item's message class in p_objFolder, filled by the reader's conversion of its kind.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static RDOMail convertItem(PSTReaderManager p_objReader, OutlookItem p_objItem, RDOFolder p_objFolder, Folder p_objSourceFolder)
+        {
+            RDOMail objMail = p_objFolder.Items.Add(string.IsNullOrEmpty(p_objItem.MessageClass) ? "IPM.Note" : p_objItem.MessageClass);
+            if (p_objItem is AppointmentItem)
+            {
+                RDOAppointmentItem objAppt = (RDOAppointmentItem)objMail;
+                p_objReader.AppointmentItemToRDOAppt((AppointmentItem)p_objItem, ref objAppt);
+            }
+            else if (p_objItem is ContactItem)
+            {
+                RDOContactItem objContact = (RDOContactItem)objMail;
+                p_objReader.ContactItemToRDOCont((ContactItem)p_objItem, ref objContact);
+            }
+            else if (p_objItem is JournalItem)
+            {
+                RDOJournalItem objJournal = (RDOJournalItem)objMail;
+                p_objReader.JournalItemToRDOJrnl((JournalItem)p_objItem, ref objJournal);
+            }
+            else if (p_objItem is DistListItem)
+            {
+                RDODistListItem objDistList = (RDODistListItem)objMail;
+                p_objReader.DistListItemToRDODistLst((DistListItem)p_objItem, ref objDistList);
+            }
+            else
+            {
+                p_objReader.EmailItemToRDOMail((EmailItem)p_objItem, ref objMail, isDraft(p_objItem, p_objSourceFolder));
+            }
+            return objMail;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static bool isDraft(OutlookItem p_objItem, Folder p_objFolder)
+        {
+            return p_objFolder.Name == "Drafts" || (p_objItem.MessageFlags & 8) != 0;
+        }
+
+        // A file name from the subject, invalid characters replaced.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static string safeName(string p_strName)
+        {
+            string strName = string.IsNullOrWhiteSpace(p_strName) ? "No Subject" : Regex.Replace(p_strName.Trim(), @"[\\/:*?""<>|\x00-\x1f]", "_");
+            return strName.Length > 100 ? strName.Substring(0, 100) : strName;
+        }
+
+        // A path in p_strDir not yet taken: "name.ext", else "name (1).ext", "name (2).ext", ...
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static string uniquePath(string p_strDir, string p_strSubject, string p_strExt)
+        {
+            string strName = safeName(p_strSubject);
+            string strPath = Path.Combine(p_strDir, strName + p_strExt);
+            for (int i = 1; File.Exists(strPath); i++)
+            {
+                strPath = Path.Combine(p_strDir, strName + " (" + i + ")" + p_strExt);
+            }
+            return strPath;
+        }
+    }
+}

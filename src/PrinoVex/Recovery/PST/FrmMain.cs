@@ -534,7 +534,7 @@ namespace PrinoVex.Recovery.PST
 
         //Scan a file chosen under Recent files
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void RecentFiles_Click(string p_strFilePath)
+        internal void RecentFiles_Click(string p_strFilePath)
         {
             if (m_bWorkInProgressFlag)
             {

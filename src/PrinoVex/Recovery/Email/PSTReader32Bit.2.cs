@@ -122,7 +122,7 @@ namespace PrinoVex.Recovery.Email
                     {
                         // Each COM attachment wrapper is released on every path, including
                         // failures, so wrappers do not pile up across large attachment lists.
-                        if (rdoAtt != null)
+                        if (rdoAtt != null && Marshal.IsComObject(rdoAtt))
                         {
                             Marshal.ReleaseComObject(rdoAtt);
                         }

@@ -141,7 +141,7 @@ namespace PrinoVex.Recovery.Email
                             // The COM wrapper is released on every path, continue included, so
                             // that no attachment stays open in the store. It is then reset to null
                             // so the next iteration never reuses a released object.
-                            if (objRdoAttachment != null)
+                            if (objRdoAttachment != null && System.Runtime.InteropServices.Marshal.IsComObject(objRdoAttachment))
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(objRdoAttachment);
                             objRdoAttachment = null;
                         }
@@ -294,9 +294,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                // Whether ReminderTime is copied depends on ReceivedTime, not on ReminderTime. A
-                // reminder time is therefore never copied for an item with no received time.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))

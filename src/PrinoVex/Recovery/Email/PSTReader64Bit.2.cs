@@ -247,7 +247,7 @@ namespace PrinoVex.Recovery.Email
                             // success or failure, so references do not pile up across a long loop.
                             // Resetting to null keeps the next pass from releasing an object
                             // twice.
-                            if (rdoAtt != null)
+                            if (rdoAtt != null && Marshal.IsComObject(rdoAtt))
                                 Marshal.ReleaseComObject(rdoAtt);
 
                             rdoAtt = null;

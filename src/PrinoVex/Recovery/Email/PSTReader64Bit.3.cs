@@ -136,7 +136,7 @@ namespace PrinoVex.Recovery.Email
                             // so no COM reference leaks between iterations. Setting objRdoAttach
                             // to null stops the next pass from releasing an object it has already
                             // released.
-                            if (objRdoAttach != null)
+                            if (objRdoAttach != null && System.Runtime.InteropServices.Marshal.IsComObject(objRdoAttach))
                                 System.Runtime.InteropServices.Marshal.ReleaseComObject(objRdoAttach);
 
                             objRdoAttach = null;

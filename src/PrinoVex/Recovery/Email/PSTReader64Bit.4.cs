@@ -132,7 +132,7 @@ namespace PrinoVex.Recovery.Email
                             // The finally block runs on the success, continue and catch paths
                             // alike. It releases the per-attachment COM reference and nulls the
                             // variable, so the next pass never releases the same object twice.
-                            if (rdoAttachmentObj != null)
+                            if (rdoAttachmentObj != null && Marshal.IsComObject(rdoAttachmentObj))
                             {
                                 Marshal.ReleaseComObject(rdoAttachmentObj);
                             }

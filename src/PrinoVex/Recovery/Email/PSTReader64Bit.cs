@@ -11,7 +11,6 @@ using System.Xml.Schema;
 using Redemption;
 using PrinoVex;
 using PrinoVex.PstFileReaderDotNet32;
-using PrinoVex.Recovery.Logger;
 using PSTReaderLib;
 
 namespace PrinoVex.Recovery.Email
@@ -148,7 +147,7 @@ namespace PrinoVex.Recovery.Email
                             // that no runtime callable wrapper stays alive across attachments. The
                             // reference is cleared afterwards so the next pass does not release
                             // the same object twice.
-                            if (objRDOAttachment != null)
+                            if (objRDOAttachment != null && Marshal.IsComObject(objRDOAttachment))
                                 Marshal.ReleaseComObject(objRDOAttachment);
                             objRDOAttachment = null;
                         }
@@ -299,7 +298,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))

@@ -1,0 +1,2 @@
+// The event providers are internal; the tests reach them through this.
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("PrinoVex.Tests")]

@@ -68,14 +68,14 @@ namespace Redemption
         public RDOUserProperties UserProperties { get; } = new RDOUserProperties();
 
         /// <summary>
-        /// The kind that fits the message class: IPM.Appointment*, IPM.Contact*, IPM.Activity*,
-        /// IPM.DistList*, else a plain message (IPM.Note when none is given).
+        /// The kind that fits the message class: IPM.Appointment* and IPM.Schedule.Meeting*,
+        /// IPM.Contact*, IPM.Activity*, IPM.DistList*, else a plain message (IPM.Note when none is given).
         /// </summary>
         internal static RDOMail Create(string p_strMessageClass)
         {
             string strClass = p_strMessageClass ?? "IPM.Note";
             RDOMail objMail;
-            if (strClass.StartsWith("IPM.Appointment", StringComparison.OrdinalIgnoreCase))
+            if (strClass.StartsWith("IPM.Appointment", StringComparison.OrdinalIgnoreCase) || strClass.StartsWith("IPM.Schedule.Meeting", StringComparison.OrdinalIgnoreCase))
                 objMail = new RDOAppointmentItem();
             else if (strClass.StartsWith("IPM.Contact", StringComparison.OrdinalIgnoreCase))
                 objMail = new RDOContactItem();

@@ -140,21 +140,9 @@ namespace Redemption
         /// </summary>
         public RDOMail Add(object MessageClass)
         {
-            RDOMail objItem = CreateItem(MessageClass as string);
+            RDOMail objItem = RDOMail.Create(MessageClass as string);
             objItem.m_objFolder = m_objFolder;
             return objItem;
-        }
-
-        /// <summary>
-        /// As RDOMail.Create, and meeting messages (IPM.Schedule.Meeting*) are appointments too.
-        /// </summary>
-        internal static RDOMail CreateItem(string p_strMessageClass)
-        {
-            if (p_strMessageClass != null && p_strMessageClass.StartsWith("IPM.Schedule.Meeting", StringComparison.OrdinalIgnoreCase))
-            {
-                return new RDOAppointmentItem { MessageClass = p_strMessageClass };
-            }
-            return RDOMail.Create(p_strMessageClass);
         }
     }
 

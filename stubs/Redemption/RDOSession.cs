@@ -19,7 +19,7 @@ namespace Redemption
         /// </summary>
         public RDOMail CreateMessageFromMsgFile(string Path, string MessageClass)
         {
-            RDOMail objMail = RDOItems.CreateItem(MessageClass);
+            RDOMail objMail = RDOMail.Create(MessageClass);
             objMail.m_strMsgPath = Path;
             return objMail;
         }

@@ -403,7 +403,7 @@ namespace PrinoVex.Recovery.PST
                                 objMadeFolders.Clear();
                             }
                             RDOFolder objFolder = p_iOption > 2 ? objStore.IPMRootFolder : getFolder(objStore, objMadeFolders, objPair.Key);
-                            RDOMail objMail = convertItem(objReader, objItem, objFolder, objPair.Value);
+                            RDOMail objMail = convertItem(objReader, objItem, objFolder);
                             if (p_iOption == 3)
                             {
                                 objMail.SaveAs(uniquePath(strDir, objItem.Subject, ".eml"), rdoSaveAsType.olRFC822);
@@ -476,7 +476,7 @@ namespace PrinoVex.Recovery.PST
 
         // A new item of the item's message class in p_objFolder, filled by the reader's conversion of its kind.
         [MethodImpl(MethodImplOptions.NoInlining)]
-        static RDOMail convertItem(PSTReaderManager p_objReader, OutlookItem p_objItem, RDOFolder p_objFolder, Folder p_objSourceFolder)
+        static RDOMail convertItem(PSTReaderManager p_objReader, OutlookItem p_objItem, RDOFolder p_objFolder)
         {
             RDOMail objMail = p_objFolder.Items.Add(string.IsNullOrEmpty(p_objItem.MessageClass) ? "IPM.Note" : p_objItem.MessageClass);
             if (p_objItem is AppointmentItem)
@@ -501,15 +501,10 @@ namespace PrinoVex.Recovery.PST
             }
             else
             {
-                p_objReader.EmailItemToRDOMail((EmailItem)p_objItem, ref objMail, isDraft(p_objItem, p_objSourceFolder));
+                // A draft (message flag unsent) keeps its unsent state.
+                p_objReader.EmailItemToRDOMail((EmailItem)p_objItem, ref objMail, (p_objItem.Flags & 8) != 0);
             }
             return objMail;
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        static bool isDraft(OutlookItem p_objItem, Folder p_objFolder)
-        {
-            return p_objFolder.Name == "Drafts" || (p_objItem.MessageFlags & 8) != 0;
         }
 
         // A file name from the subject, invalid characters replaced.

@@ -3,11 +3,16 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
+using System.Xml.Linq;
+using MimeKit;
 using PrinoVex.Recovery.Email;
 using PrinoVex.Recovery.PST;
+using Redemption;
 using Xunit;
+using MsgMessage = MsgReader.Outlook.Storage.Message;
 
 // The main window for real (under Xvfb): its modal boxes (the demo notice, alerts, questions) are
 // answered Yes/OK by a timer on the test's thread, which pumps the messages while it waits.
@@ -27,7 +32,7 @@ public class MainControlTests : IDisposable
         {
             foreach (Form objBox in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
             {
-                m_objBoxes.Add(objBox.Text);
+                m_objBoxes.Add((string)objBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objBox));
                 objBox.DialogResult = DialogResult.Yes;
             }
         };
@@ -47,12 +52,13 @@ public class MainControlTests : IDisposable
 
     internal static string Sample(string p_strName)
     {
+        // ../shared/samples beside the repo root (for a worktree: beside a folder above it).
         string strDir = AppDomain.CurrentDomain.BaseDirectory;
-        while (!File.Exists(Path.Combine(strDir, "PrinoVex.slnx")))
+        while (!Directory.Exists(Path.Combine(strDir, "..", "shared", "samples")))
         {
             strDir = Path.GetDirectoryName(strDir.TrimEnd('/'));
         }
-        return Path.Combine(strDir, "..", "shared", "samples", p_strName);
+        return Path.GetFullPath(Path.Combine(strDir, "..", "shared", "samples", p_strName));
     }
 
     static void Pump(Func<bool> p_Done)
@@ -107,11 +113,11 @@ public class MainControlTests : IDisposable
         Assert.Equal("Scan completed successfully.", m_objStatus.Last().StrStatus);
         Assert.Same(FrmMain.pstReaderGenericObj.RootFolder, m_objControl.folderTree.Nodes[0].Tag);
         Assert.Contains(Sample("support.pst"), File.ReadAllText(Path.Combine(m_strTemp, "PrinoVex", "RecentFiles.txt")));
-        m_objControl.folderTree.SelectedNode = Node("Posta inviata");
+        m_objControl.folderTree.SelectedNode = Node("Sent Messages");
         DataGridView objGrid = Find<DataGridView>("contentGrid");
         Assert.Equal(11, objGrid.Rows.Count);
         Assert.Equal("IPM.Note", objGrid.Rows[0].Cells[0].Value);
-        m_objControl.folderTree.SelectedNode = Node("Bozze");
+        m_objControl.folderTree.SelectedNode = Node("Drafts");
         Assert.Equal(6, objGrid.Rows.Count);
         objGrid.CurrentCell = objGrid.Rows[1].Cells[2];
         OutlookItem objItem = (OutlookItem)objGrid.Rows[1].Tag;
@@ -131,7 +137,7 @@ public class MainControlTests : IDisposable
 
         Assert.True(m_objControl.IsDisposed);
         Assert.Empty(m_objStatus.Where(e => e.StatusPercent == 100));
-        Assert.Equal(2, m_objBoxes.Count);
+        Assert.Equal("The selected file is not a valid PST file.", m_objBoxes.Last());
         Assert.Empty(m_objForm.Controls.Find("MainControl", true));
     }
 
@@ -150,6 +156,96 @@ public class MainControlTests : IDisposable
         objShown.Init(objLoaded);
         Assert.Equal(Paths(m_objControl.folderTree.Nodes), Paths(objShown.folderTree.Nodes));
         Assert.Same(objLoaded, FrmMain.pstReaderGenericObj);
+    }
+
+    // "folder path:item count" of every folder of a PST store below its root.
+    static IEnumerable<string> StorePaths(RDOFolder p_objFolder, string p_strPath)
+    {
+        return p_objFolder.Folders.Cast<RDOFolder>().SelectMany(f => new[] { p_strPath + f.Name + ":" + f.Items.Count }.Concat(StorePaths(f, p_strPath + f.Name + "/")));
+    }
+
+    [Fact]
+    public void RecoverAsPstMakesTheCheckedFoldersWithTheirItems()
+    {
+        string strPst = Path.Combine(m_strTemp, "out.pst");
+
+        Recover(1, strPst, "Drafts", "Sent Messages");
+
+        Assert.True(m_objControl.IsDisposed);
+        Assert.False(((ToolStripItem)typeof(FrmMain).GetField("MenuItem_SaveAsPST", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_objForm)).Enabled);
+        Assert.Equal("2", (string)XElement.Load(strPst).Attribute("Format"));
+        RDOFolder objTop = (RDOFolder)new RDOSession().LogonPstStore(strPst).IPMRootFolder.Folders[1];
+        Assert.Equal(new[] { "Top of Personal Folders:0", "Top of Personal Folders/Drafts:6", "Top of Personal Folders/Sent Messages:11" }, StorePaths(objTop.m_objStore.IPMRootFolder, ""));
+        Assert.All(((RDOFolder)objTop.Folders[1]).Items.Cast<RDOMail>(), m => Assert.False(m.Sent));
+        Assert.All(((RDOFolder)objTop.Folders[2]).Items.Cast<RDOMail>(), m => Assert.True(m.Sent));
+        Assert.Contains("Release 9.1.3", ((RDOFolder)objTop.Folders[2]).Items.Cast<RDOMail>().Select(m => m.Subject));
+    }
+
+    [Fact]
+    public void SplitBeginsANewStoreOnceTheCurrentHasReachedTheSize()
+    {
+        SpiltBySize.PSTSize = 1;
+        MainControl.m_lBytesPerGB = 20000;
+
+        Recover(2, m_strTemp, "Sent Messages");
+
+        string[] arrStores = Directory.GetFiles(m_strTemp, "support_*.pst").OrderBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal).ToArray();
+        Assert.True(arrStores.Length >= 2);
+        Assert.Equal(11, arrStores.Sum(f => ((RDOFolder)new RDOSession().LogonPstStore(f).IPMRootFolder.Folders[1].Folders[1]).Items.Count));
+        Assert.All(arrStores.Take(arrStores.Length - 1), f => Assert.InRange(new FileInfo(f).Length, 20000, 40000));
+    }
+
+    [Fact]
+    public void CloseStopsTheExportInProgress()
+    {
+        Open(Sample("support.pst"));
+        m_objControl.folderTree.Nodes[0].Checked = true;
+        m_objStatus.Clear();
+
+        m_objControl.RecoverAs(4, m_strTemp);
+        m_objForm.closeToolStripMenuItem_Click(m_objForm, EventArgs.Empty);
+        for (int i = 0; i < 100; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+
+        Assert.True(m_objControl.IsDisposed);
+        Assert.Empty(m_objStatus);
+        Assert.Empty(Directory.GetFiles(m_strTemp, "*.msg", SearchOption.AllDirectories));
+    }
+
+    [Theory]
+    [InlineData(3, ".eml")]
+    [InlineData(4, ".msg")]
+    public void RecoverAsEmlOrMsgWritesAFileForEachItemInTheFoldersTree(int p_iOption, string p_strExt)
+    {
+        Recover(p_iOption, m_strTemp, "Drafts", "Sent Messages");
+
+        string strTop = Path.Combine(m_strTemp, "Top of Personal Folders");
+        Assert.Equal(new[] { "Drafts", "Sent Messages" }, Directory.GetDirectories(strTop).Select(Path.GetFileName).OrderBy(n => n));
+        Assert.Equal(new[] { "Desktop exploits suspension notice", "No Subject", "No Subject (1)", "No Subject (2)", "Release 9.5.2", "[TEST] Release 9.5.2" },
+            Directory.GetFiles(Path.Combine(strTop, "Drafts"), "*" + p_strExt).Select(Path.GetFileNameWithoutExtension).OrderBy(n => n, StringComparer.Ordinal));
+        Assert.Equal(11, Directory.GetFiles(Path.Combine(strTop, "Sent Messages"), "*" + p_strExt).Length);
+        Assert.True(File.Exists(Path.Combine(strTop, "Sent Messages", "IMPORTANT_ Support portal downtime for maintenance" + p_strExt)));
+        string strFile = Path.Combine(strTop, "Drafts", "[TEST] Release 9.5.2" + p_strExt);
+        string[] arrRead;
+        if (p_iOption == 3)
+        {
+            MimeMessage objEml = MimeMessage.Load(strFile);
+            arrRead = new[] { objEml.Subject, objEml.From.ToString(), objEml.Headers[HeaderId.To], objEml.HtmlBody };
+        }
+        else
+        {
+            using (MsgMessage objMsg = new MsgMessage(strFile))
+            {
+                arrRead = new[] { objMsg.Subject, objMsg.Sender.DisplayName, string.Join(";", objMsg.Recipients.Select(r => r.DisplayName)), objMsg.BodyHtml };
+            }
+        }
+        Assert.Equal("[TEST] Release 9.5.2", arrRead[0]);
+        Assert.Contains("RCS Support", arrRead[1]);
+        Assert.Contains("Daniele Milan", arrRead[2]);
+        Assert.Contains("9.5.2", arrRead[3]);
     }
 
     static IEnumerable<string> Paths(TreeNodeCollection p_objNodes)

@@ -94,6 +94,7 @@ namespace PrinoVex.Recovery.PST
         private String Company_Name = "";
         private ToolStripMenuItem splitPSTToolStripMenuItem;
         private String m_StrFilePath = "";
+        private String m_strRecentFilePath = null;
 
         private String m_strStatusBeforeMouseEnter;
         private int m_iSelectedOption = -1, m_iItemCount = 0;
@@ -508,6 +509,39 @@ namespace PrinoVex.Recovery.PST
 
                 initUserControl();
             }
+        }
+
+        //Pick the PST file to scan: the recent file clicked, else the one chosen in a dialog
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        bool browse()
+        {
+            string strFilePath = m_strRecentFilePath;
+            if (strFilePath == null)
+            {
+                using (OpenFileDialog openPSTDialogObj = new OpenFileDialog())
+                {
+                    openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
+                    openPSTDialogObj.Title = "Open PST File";
+                    if (openPSTDialogObj.ShowDialog() != DialogResult.OK)
+                    {
+                        return false;
+                    }
+                    strFilePath = openPSTDialogObj.FileName;
+                }
+            }
+            m_StrFilePath = strFilePath;
+            SetHeaderTitle();
+            RecentFiles.Add(strFilePath);
+            return true;
+        }
+
+        //Open a file from File > Recent files, behind Open PST's checks
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        void RecentFiles_Click(string p_strFilePath)
+        {
+            m_strRecentFilePath = p_strFilePath;
+            openPSTToolStripMenuItem_Click(this, EventArgs.Empty);
+            m_strRecentFilePath = null;
         }
 
         //Menu option for open scan

@@ -90,9 +90,9 @@ namespace PrinoVex.Recovery.PST
             this.MenuItemSaveAs.DropDownItems.AddRange(new ToolStripItem[] { this.MenuItem_SaveAsPST, this.saveAsEMLToolStripMenuItem, this.saveAsMSGToolStripMenuItem });
             this.optionToolStripMenuItem.DropDownItems.Add(this.exportToolStripMenuItem1);
             this.exportToolStripMenuItem1.DropDownItems.AddRange(new ToolStripItem[] { this.recoverAsEMLToolStripMenuItem1, this.recoverAsMSGToolStripMenuItem1 });
-            this.helpToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.helpContentsToolStripMenuItem, this.toolStripSeparator12,
-                this.aboutUsToolStripMenuItem, this.activateToolStripMenuItem, this.toolStripSeparator13, this.checkPrerequisiteToolStripMenuItem,
-                this.registerPreRequisiteToolStripMenuItem, this.toolStripSeparator14, this.visitWebsiteToolStripMenuItem, this.contactToolStripMenuItem,
+            this.helpToolStripMenuItem.DropDownItems.AddRange(new ToolStripItem[] { this.helpContentsToolStripMenuItem,
+                this.aboutUsToolStripMenuItem, this.activateToolStripMenuItem, this.toolStripSeparator12, this.checkPrerequisiteToolStripMenuItem,
+                this.registerPreRequisiteToolStripMenuItem, this.toolStripSeparator13, this.visitWebsiteToolStripMenuItem, this.contactToolStripMenuItem,
                 this.buyOnlineToolStripMenuItem });
             this.fileToolStripMenuItem.Text = "&File";
             this.fileToolStripMenuItem.MouseEnter += new EventHandler(this.fileToolStripMenuItem_MouseEnter);
@@ -189,7 +189,7 @@ namespace PrinoVex.Recovery.PST
             // mainToolBar
             //
             this.mainToolBar.Items.AddRange(new ToolStripItem[] { this.Menu_OpenPST, this.toolStripSeparator2, this.Menu_OpenScan, this.toolStripSeparator6,
-                this.Menu_SaveScan, this.toolStripSeparator3, this.Menu_ExportPST, this.Menu_SplitPST, this.Menu_ExportAsEML, this.Menu_ExportAsMSG,
+                this.Menu_SaveScan, this.toolStripSeparator3, this.Menu_ExportPST, this.Menu_SplitPST, this.toolStripSeparator14, this.Menu_ExportAsEML, this.Menu_ExportAsMSG,
                 this.toolStripSeparator15, this.Menu_Close, this.toolStripSeparator5, this.Menu_Help, this.toolStripSeparator8, this.Menu_ContactSupport,
                 this.toolStripSeparator7, this.buyOnline, this.toolStripSeparator4, this.Menu_Exit });
             this.mainToolBar.ItemClicked += new ToolStripItemClickedEventHandler(this.mainToolBar_ItemClicked);

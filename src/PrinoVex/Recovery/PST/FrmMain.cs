@@ -94,7 +94,6 @@ namespace PrinoVex.Recovery.PST
         private String Company_Name = "";
         private ToolStripMenuItem splitPSTToolStripMenuItem;
         private String m_StrFilePath = "";
-        private String m_strRecentFilePath = null;
 
         private String m_strStatusBeforeMouseEnter;
         private int m_iSelectedOption = -1, m_iItemCount = 0;
@@ -511,37 +510,46 @@ namespace PrinoVex.Recovery.PST
             }
         }
 
-        //Pick the PST file to scan: the recent file clicked, else the one chosen in a dialog
+        //Pick the PST file to scan
         [MethodImpl(MethodImplOptions.NoInlining)]
         bool browse()
         {
-            string strFilePath = m_strRecentFilePath;
-            if (strFilePath == null)
+            OpenFileDialog openPSTDialogObj = new OpenFileDialog();
+            openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
+            openPSTDialogObj.Title = "Open PST File";
+            bool bFlag = openPSTDialogObj.ShowDialog() == DialogResult.OK;
+            if (bFlag)
             {
-                using (OpenFileDialog openPSTDialogObj = new OpenFileDialog())
-                {
-                    openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
-                    openPSTDialogObj.Title = "Open PST File";
-                    if (openPSTDialogObj.ShowDialog() != DialogResult.OK)
-                    {
-                        return false;
-                    }
-                    strFilePath = openPSTDialogObj.FileName;
-                }
+                m_StrFilePath = openPSTDialogObj.FileName;
+                SetHeaderTitle();
+                RecentFiles.Add(m_StrFilePath);
             }
-            m_StrFilePath = strFilePath;
-            SetHeaderTitle();
-            RecentFiles.Add(strFilePath);
-            return true;
+            openPSTDialogObj.Dispose();
+            return bFlag;
         }
 
-        //Open a file from File > Recent files, behind Open PST's checks
+        //Scan a file chosen under Recent files
         [MethodImpl(MethodImplOptions.NoInlining)]
-        void RecentFiles_Click(string p_strFilePath)
+        internal void RecentFiles_Click(string p_strFilePath)
         {
-            m_strRecentFilePath = p_strFilePath;
-            openPSTToolStripMenuItem_Click(this, EventArgs.Empty);
-            m_strRecentFilePath = null;
+            if (m_bWorkInProgressFlag)
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            if (!string.IsNullOrEmpty(m_StrFilePath))
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            m_StrFilePath = p_strFilePath;
+            SetHeaderTitle();
+            RecentFiles.Add(m_StrFilePath);
+            if (Company_Name.ToUpper() == "QUARENOR")
+            {
+                panelForUsrControl.Controls.Clear();
+            }
+            initUserControl();
         }
 
         //Menu option for open scan

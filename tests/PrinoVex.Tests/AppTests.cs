@@ -1,0 +1,199 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Forms;
+using PrinoVex.Gadgets;
+using PrinoVex.Recovery.PST;
+using PrinoVex.UIFramework;
+using Xunit;
+
+// The application's window, dialogs, settings and recent files (run under Xvfb).
+public class AppTests
+{
+    const BindingFlags Any = BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static;
+
+    static object Field(object p_obj, string p_strName)
+    {
+        return p_obj.GetType().GetField(p_strName, Any).GetValue(p_obj);
+    }
+
+    // Runs p_action on a UI thread of its own; a timer there answers each modal box in turn with
+    // the next step of p_steps (the box and the text it shows) and records the texts.
+    static List<string> OnUiThread(Action p_action, params Action<Form>[] p_steps)
+    {
+        var objSeen = new List<string>();
+        Exception objError = null;
+        var objThread = new Thread(() =>
+        {
+            var objTimer = new System.Windows.Forms.Timer { Interval = 100 };
+            objTimer.Tick += delegate
+            {
+                Form objModal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (objModal == null || objModal.Tag != null) return;
+                objModal.Tag = "answered";
+                FieldInfo objText = objModal.GetType().GetField("msgbox_text", Any);
+                objSeen.Add(objText == null ? objModal.Text : (string)objText.GetValue(objModal));
+                p_steps[Math.Min(objSeen.Count, p_steps.Length) - 1](objModal);
+            };
+            objTimer.Start();
+            try { p_action(); } catch (Exception ex) { objError = ex; }
+            objTimer.Dispose();
+        });
+        objThread.SetApartmentState(ApartmentState.STA);
+        objThread.Start();
+        Assert.True(objThread.Join(60000));
+        if (objError != null) throw new Exception("UI thread failed", objError);
+        return objSeen;
+    }
+
+    static Action<Form> Answer(DialogResult p_result)
+    {
+        return f => f.DialogResult = p_result;
+    }
+
+    static void Click(object p_objForm, string p_strItem)
+    {
+        ((ToolStripItem)Field(p_objForm, p_strItem)).PerformClick();
+    }
+
+    [Fact]
+    public void Starts_AsDemo_HintsOnHover_RefusesKey_ExitAsks()
+    {
+        FrmMain objForm = null;
+        var objSeen = OnUiThread(() =>
+        {
+            objForm = new FrmMain();
+            objForm.Show();
+            Application.DoEvents();
+            Assert.Equal("PrinoVex Test Recovery 9.8 - Demo Version", objForm.Text);
+            foreach (string strItem in new[] { "MenuItemSaveAs", "saveScanToolStripMenuItem", "splitPSTToolStripMenuItem", "closeToolStripMenuItem", "Menu_ExportPST", "Menu_Close" })
+            {
+                Assert.False(((ToolStripItem)Field(objForm, strItem)).Enabled, strItem);
+            }
+            Assert.IsType<WelCome>(((Panel)Field(objForm, "panelForUsrControl")).Controls[0]);
+            var objItem = (ToolStripItem)Field(objForm, "openPSTToolStripMenuItem");
+            typeof(ToolStripItem).GetMethod("OnMouseEnter", Any).Invoke(objItem, new object[] { EventArgs.Empty });
+            Assert.Equal("Click to open pst file.", ((ToolStripItem)Field(objForm, "progressStatusLabel")).Text);
+            Click(objForm, "activateToolStripMenuItem");
+            Assert.False(Util.IsFullVersion());
+            Assert.Contains("Demo Version", objForm.Text);
+            Click(objForm, "exitToolStripMenuItem");
+            Assert.False(objForm.IsDisposed);
+            Click(objForm, "exitToolStripMenuItem");
+            Assert.True(objForm.IsDisposed);
+        },
+            Answer(DialogResult.OK),
+            f => { f.Controls.OfType<TextBox>().Single().Text = "ABCD-EFGH-1234"; f.DialogResult = DialogResult.OK; },
+            Answer(DialogResult.OK), Answer(DialogResult.No), Answer(DialogResult.Yes));
+        Assert.Equal(5, objSeen.Count);
+        Assert.StartsWith("This is demo version of PrinoVex Test Recovery.", objSeen[0]);
+        Assert.Equal("Activate PrinoVex Test Recovery", objSeen[1]);
+        Assert.Contains("could not be verified", objSeen[2]);
+        // Closing tried to protect appSettings (Mono cannot): the config file is still readable.
+        var objConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
+        Assert.Equal(Settings.GetSettingValue("BrandName"), objConfig.AppSettings.Settings["BrandName"].Value);
+        Assert.Equal("", Settings.GetSettingValue("NoSuchKey"));
+    }
+
+    [Fact]
+    public void EveryFormHandler_IsWiredToItsControl()
+    {
+        var objCounts = new Dictionary<string, int>();
+        OnUiThread(() =>
+        {
+            var objForm = new FrmMain();
+            IEnumerable<object> objComponents = typeof(FrmMain).GetFields(Any).Select(f => f.GetValue(objForm)).Where(o => o is System.ComponentModel.Component);
+            foreach (object objComponent in objComponents.Concat(new[] { objForm }).Distinct())
+            {
+                var objEvents = (System.ComponentModel.EventHandlerList)typeof(System.ComponentModel.Component).GetProperty("Events", Any).GetValue(objComponent);
+                for (Type objType = objComponent.GetType(); objType != null; objType = objType.BaseType)
+                {
+                    foreach (FieldInfo objKey in objType.GetFields(Any | BindingFlags.DeclaredOnly).Where(f => f.IsStatic && f.FieldType == typeof(object)))
+                    {
+                        Delegate objHandler = objEvents[objKey.GetValue(null)];
+                        foreach (Delegate objOne in objHandler == null ? new Delegate[0] : objHandler.GetInvocationList())
+                        {
+                            if (objOne.Method.DeclaringType == typeof(FrmMain))
+                                objCounts[objOne.Method.Name] = objCounts.TryGetValue(objOne.Method.Name, out int i) ? i + 1 : 1;
+                        }
+                    }
+                }
+            }
+            objForm.Dispose();
+        }, Answer(DialogResult.OK));
+        // Wired in code, or MainControl's, or reached through another handler only.
+        var objElsewhere = new[] { "openLink_clicked", "helpLink_clicked", "update_Status", "closeFileExplicitly", "contentGrid_CellPainting", "contentGrid_MouseEnter", "contentGrid_MouseLeave", "exportToolStripMenuItem_Click" };
+        var objHandlers = typeof(FrmMain).GetMethods(Any).Where(m => m.DeclaringType == typeof(FrmMain) && m.GetParameters().Length == 2
+            && typeof(EventArgs).IsAssignableFrom(m.GetParameters()[1].ParameterType) && !objElsewhere.Contains(m.Name)).Select(m => m.Name).ToList();
+        Assert.True(objHandlers.Count > 90);
+        foreach (string strHandler in objHandlers)
+        {
+            // Save scan has one handler for its menu item and its tool bar button.
+            Assert.True((strHandler == "Menu_SaveScan_Click" ? 2 : 1) == (objCounts.TryGetValue(strHandler, out int i) ? i : 0), strHandler);
+        }
+    }
+
+    [Fact]
+    public void HelpAndWebPages_ReachTheViewerAndTheBrowser()
+    {
+        string strDir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(strDir, "PrinoVex.slnx"))) strDir = Path.GetDirectoryName(strDir);
+        string strStandIn = Path.Combine(strDir, "stubs", "IExplore"), strLog = Path.GetTempFileName();
+        Environment.SetEnvironmentVariable("PATH", strStandIn + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("IEXPLORE_LOG", strLog);
+        // The browser stand-in records what the help viewer is given, too.
+        Environment.SetEnvironmentVariable("MONO_HELP_VIEWER", Path.Combine(strStandIn, "IExplore.exe"));
+        OnUiThread(() =>
+        {
+            var objForm = new FrmMain();
+            foreach (string strItem in new[] { "visitWebsiteToolStripMenuItem", "Menu_ContactSupport", "buyOnline", "helpContentsToolStripMenuItem" })
+            {
+                Click(objForm, strItem);
+            }
+            objForm.Dispose();
+        }, Answer(DialogResult.OK));
+        for (int i = 0; i < 100 && File.ReadAllLines(strLog).Length < 4; i++) Thread.Sleep(100);
+        Assert.Equal(new[] { "Help.chm", "http://www.brand-one.example/t", "http://www.brand-one.example/t/buy", "http://www.brand-one.example/t/support" }, File.ReadAllLines(strLog).OrderBy(s => s));
+        File.Delete(strLog);
+    }
+
+    [Fact]
+    public void RecentFiles_KeepTheLastFiveAcrossRuns_AndOpenOnClick()
+    {
+        string strHome = Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"));
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", strHome);
+        var objOpened = new List<string>();
+        var objFirstRun = new ToolStripMenuItem();
+        RecentFiles.Init(objFirstRun, p => objOpened.Add(p));
+        Assert.False(objFirstRun.Enabled);
+        foreach (string strFile in new[] { "a.pst", "b.pst", "c.pst", "d.pst", "e.pst", "f.pst", "c.pst" })
+        {
+            RecentFiles.Add("/data/" + strFile);
+        }
+        var objNextRun = new ToolStripMenuItem();
+        RecentFiles.Init(objNextRun, p => objOpened.Add(p));
+        Assert.Equal(new[] { "/data/c.pst", "/data/f.pst", "/data/e.pst", "/data/d.pst", "/data/b.pst" }, objNextRun.DropDownItems.Cast<ToolStripItem>().Select(o => o.Text));
+        objNextRun.DropDownItems[1].PerformClick();
+        Assert.Equal(new[] { "/data/f.pst" }, objOpened);
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
+        Directory.Delete(strHome, true);
+    }
+
+    [Fact]
+    public void CheckPrerequisite_ReportsOnlyFailures_WhenCheckingOnce()
+    {
+        bool bFileSystem = true, bAll = true;
+        var objSeen = OnUiThread(() =>
+        {
+            bFileSystem = Util.CheckPrerequisite(new Requisite { AccessToFileSystem = true }, true);
+            bAll = Util.CheckPrerequisite(new Requisite { AccessToFileSystem = true, Redemption = true, Outlook = true, OutlookConfigured = true }, true);
+        }, Answer(DialogResult.OK));
+        Assert.True(bFileSystem);
+        Assert.False(bAll);
+        Assert.Contains("Access to the file system: OK", Assert.Single(objSeen));
+        Assert.Contains("Microsoft Outlook: not found", objSeen[0]);
+    }
+}

@@ -29,7 +29,7 @@ namespace PSTReaderLib
         public NameIdMap(PSTFile p_objFile)
         {
             PSTNode objNode;
-            if (!p_objFile.Nodes.TryGetValue(0x61, out objNode))
+            if (p_objFile == null || !p_objFile.Nodes.TryGetValue(0x61, out objNode))
             {
                 return;
             }

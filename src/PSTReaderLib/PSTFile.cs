@@ -32,6 +32,7 @@ namespace PSTReaderLib
         private Dictionary<ulong, long[]> m_dicBlocks = new Dictionary<ulong, long[]>();
         private byte m_bCryptMethod;
 
+        public string FilePath;
         // 1 = 32-bit (ANSI), 2 = 64-bit (Unicode).
         public int Format;
         public PSTLayout Layout;
@@ -58,6 +59,7 @@ namespace PSTReaderLib
         [MethodImpl(MethodImplOptions.NoInlining)]
         public PSTFile(string p_strFilePath, int p_iFileFormat)
         {
+            FilePath = p_strFilePath;
             m_objStream = new FileStream(p_strFilePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
             try
             {

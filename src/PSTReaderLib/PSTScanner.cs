@@ -169,9 +169,15 @@ namespace PSTReaderLib
                 {
                     m_objLogFile.Error("Item " + lstMessages[iCounter].Nid + " is lost: " + ex.Message);
                 }
-                p_Progress?.Invoke((iCounter + 1) * 100 / lstMessages.Count);
+                if ((iCounter + 1) * 100 / lstMessages.Count != iCounter * 100 / lstMessages.Count)
+                {
+                    p_Progress?.Invoke((iCounter + 1) * 100 / lstMessages.Count);
+                }
             }
-            p_Progress?.Invoke(100);
+            if (lstMessages.Count == 0)
+            {
+                p_Progress?.Invoke(100);
+            }
             return objRoot;
         }
 
@@ -267,7 +273,7 @@ namespace PSTReaderLib
                 // One-off entry ID: flags, provider UID, version, flags (0x8000 Unicode), then name, address type and address.
                 byte[] arrEntry = (byte[])objEntry;
                 string[] arrParts = ((BitConverter.ToUInt16(arrEntry, 22) & 0x8000) != 0 ? Encoding.Unicode : m_objFile.Layout.AnsiEncoding).GetString(arrEntry, 24, arrEntry.Length - 24).Split('\0');
-                ((DistListItem)objItem).Members.Add(new DistListEntry { Name = arrParts[0], Type = arrParts[1], EmailID = arrParts[2], EntryID = arrEntry });
+                ((DistListItem)objItem).Members.Add(new DistListEntry { Name = arrParts[0], Type = arrParts[1], EmailID = arrParts[2], EntryID = BitConverter.ToString(arrEntry).Replace("-", "") });
             }
             foreach (PSTNode objSubnode in p_objNode.Subnodes.Values)
             {
@@ -369,7 +375,7 @@ namespace PSTReaderLib
                 object[] arrValues = p_objValue as object[];
                 if (objType == typeof(string) || objType == typeof(object))
                 {
-                    p_objValue = arrValues != null ? string.Join("; ", arrValues) : p_objValue is byte[] ? null : Convert.ToString(p_objValue);
+                    p_objValue = arrValues != null ? string.Join("; ", arrValues) : p_objValue is byte[] ? BitConverter.ToString((byte[])p_objValue).Replace("-", "") : Convert.ToString(p_objValue);
                 }
                 else if (objType == typeof(string[]))
                 {

@@ -4,6 +4,7 @@ namespace PrinoVex.Recovery.Email
     using System.Runtime.CompilerServices;
     using System.Text.RegularExpressions;
     using log4net;
+    using PSTReaderLib;
     using Redemption;
 
     /// <summary>
@@ -32,9 +33,17 @@ namespace PrinoVex.Recovery.Email
         /// when it cannot) and returns the reader for its format with RootFolder filled, or null
         /// when cancelled.
         /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public static PSTReaderManager Scan(string p_strFilePath, int p_iFileFormat, ProgressHandler p_Progress, Func<bool> p_IsCancelled)
         {
-            throw new NotImplementedException();
+            using (PSTFile objFile = new PSTFile(p_strFilePath, p_iFileFormat))
+            {
+                PSTReaderManager objReader = objFile.Format == 1 ? (PSTReaderManager)new PSTReader32Bit() : new PSTReader64Bit();
+                objReader.FilePath = p_strFilePath;
+                objReader.FileFormat = objFile.Format;
+                objReader.RootFolder = new PSTScanner(objFile).Scan(p_iPercent => p_Progress?.Invoke(p_iPercent), p_IsCancelled);
+                return objReader.RootFolder == null ? null : objReader;
+            }
         }
 
         /// <summary>

@@ -27,7 +27,7 @@ namespace PSTReaderLib
         private const string COMMON = "Body=1000 MessageClass=001A SenderName=0C1A SenderEmailAddress=0C1F SenderEmailType=0C1E " +
             "SenderEntryID=0C19 SentOnBehalfOfName=0042 SentOnBehalfOfEmailAddress=0065 SentOnBehalfOfEmailType=0064 SentOnBehalfOfEntryID=0041 " +
             "ReceivedByName=0040 ReceivedOnBehalfOfName=0044 ReceivedOnBehalfOfEntryID=0043 To=0E04 CC=0E03 BCC=0E02 SentOn=0039 ReceivedTime=0E06 " +
-            "CreationTime=3007 LastModificationTime=3008 Importance=0017 Sensitivity=0036 Flags=0E07 Size=0E08 InternetCodepage=3FDE " +
+            "CreationTime=3007 Importance=0017 Sensitivity=0036 Flags=0E07 InternetCodepage=3FDE " +
             "ConversationTopic=0070 AlternateRecipientAllowed=0002 AutoForwarded=0005 DeferredDeliveryTime=3FEF DeleteAfterSubmit=0E01 " +
             "ExpiryTime=0015 OriginatorDeliveryReportRequested=0023 ReadReceiptRequested=0029 RecipientReassignmentProhibited=002B " +
             "TransportMessageHeader=007D InternetMessageID=1035 FlagStatus=1090 FlagIcon=1095 FlagRequest=C8530 ReminderSet=C8503 " +
@@ -40,7 +40,7 @@ namespace PSTReaderLib
             "OptionalAttendees=0E03 Resources=0E02 RequiredAttendees=A823B OptionalAttendees=A823C ResponseRequested=0063 ReplyTime=A8220 " +
             "ApptCounterProposal=A8257 ApptProposalNum=A8259 ApptCounterProposalDuration=A8256 IsOnlineMeeting=A8240 NetMeetingServer=A8242 " +
             "NetMeetingOrganizerAlias=A8243 NetMeetingAutoStart=A8244 ConferenceServerAllowExternal=A8246 NetMeetingDocPathName=A8247 " +
-            "NetShowURL=A8248 ConferenceServerPassword=A8249 MeetingWorkspaceURL=A8209";
+            "NetShowURL=A8248 ConferenceServerPassword=A8249 MeetingWorkspaceURL=A8209 MeetingRequestWasSent=A8229";
         private const string CONTACT = "FirstName=3A06 LastName=3A11 MiddleName=3A44 FullName=3001 Title=3A45 Suffix=3A05 NickName=3A4F " +
             "Initials=3A0A CompanyName=3A16 Department=3A18 JobTitle=3A17 OfficeLocation=3A19 Profession=3A46 ManagerName=3A4E " +
             "AssistantName=3A30 Spouse=3A48 Birthday=3A42 Anniversary=3A41 Gender=3A4D Hobby=3A43 Language=3A0C Location=3A0D " +
@@ -67,7 +67,7 @@ namespace PSTReaderLib
         private const string DISTLIST = "DLName=D8053 CheckSum=D804C";
         private const string ATTACHMENT = "DisplayName=3001 FileName=3704 FileName=3707 PathName=3708 PathName=370D Type=3705 Position=370B " +
             "ContentID=3712 ContentLocation=3713 Hidden=7FFE AttachmentContactPhoto=7FFF AttachmentLinkID=7FFA";
-        private const string RECIPIENT = "Name=3001 EmailID=3003 Type=3002 EntryID=0FFF flags=5FFD RecipientType=0C15";
+        private const string RECIPIENT = "Name=3001 EmailID=3003 Type=3002 EntryID=0FFF flags=5FFD";
 
         private PSTFile m_objFile;
         private NameIdMap m_objNames;
@@ -249,10 +249,11 @@ namespace PSTReaderLib
             // A subject stored with its prefix starts with 0x01 and the prefix length.
             string strSubject = objBag.GetString(0x37);
             Set(objItem, "Subject", strSubject.StartsWith("\x01") && strSubject.Length > 1 ? strSubject.Substring(2) : strSubject);
+            // PR_HTML: binary in the internet code page, or a string (32-bit files).
             Encoding objEncoding = m_objFile.Layout.AnsiEncoding;
             try
             {
-                objEncoding = Encoding.GetEncoding(objBag.GetInt(0x3FDE));
+                objEncoding = objBag.GetInt(0x3FDE) > 0 ? Encoding.GetEncoding(objBag.GetInt(0x3FDE)) : objEncoding;
             }
             catch (Exception)
             {
@@ -262,18 +263,22 @@ namespace PSTReaderLib
             if (arrHtml != null)
             {
                 Set(objItem, "ByteArrHtmlBody", arrHtml);
-                Set(objItem, "HTMLBody", objEncoding.GetString(arrHtml));
+                Set(objItem, "HTMLBody", objBag.GetString(0x1013) != "" ? objBag.GetString(0x1013) : objEncoding.GetString(arrHtml));
             }
             Set(objItem, "RTFBody", strRtf);
             Set(objItem, "BodyFormat", arrHtml != null ? 2 : strRtf != null ? 3 : 1);
             Set(objItem, "UnRead", (objBag.GetInt(0x0E07) & 1) == 0);
-            Set(objItem, "Categories", objBag.GetStrings(m_objNames.Id(NameIdMap.PS_PUBLIC_STRINGS, "Keywords")));
+            Set(objItem, "AllowNewTimeProposal", !objBag.GetBool(m_objNames.Id(NameIdMap.PSETID_Appointment, 0x825A)));
+            Set(objItem, "Categories", Values(objBag, m_objNames.Id(NameIdMap.PS_PUBLIC_STRINGS, "Keywords")));
             foreach (object objEntry in objItem is DistListItem ? Values(objBag, m_objNames.Id(NameIdMap.PSETID_Address, 0x8054)) : new object[0])
             {
                 // One-off entry ID: flags, provider UID, version, flags (0x8000 Unicode), then name, address type and address.
-                byte[] arrEntry = (byte[])objEntry;
-                string[] arrParts = ((BitConverter.ToUInt16(arrEntry, 22) & 0x8000) != 0 ? Encoding.Unicode : m_objFile.Layout.AnsiEncoding).GetString(arrEntry, 24, arrEntry.Length - 24).Split('\0');
-                ((DistListItem)objItem).Members.Add(new DistListEntry { Name = arrParts[0], Type = arrParts[1], EmailID = arrParts[2], EntryID = BitConverter.ToString(arrEntry).Replace("-", "") });
+                byte[] arrEntry = objEntry as byte[] ?? new byte[0];
+                string[] arrParts = arrEntry.Length > 24 ? ((BitConverter.ToUInt16(arrEntry, 22) & 0x8000) != 0 ? Encoding.Unicode : m_objFile.Layout.AnsiEncoding).GetString(arrEntry, 24, arrEntry.Length - 24).Split('\0') : new string[0];
+                if (arrParts.Length > 2)
+                {
+                    ((DistListItem)objItem).Members.Add(new DistListEntry { Name = arrParts[0], Type = arrParts[1], EmailID = arrParts[2], EntryID = BitConverter.ToString(arrEntry).Replace("-", "") });
+                }
             }
             foreach (PSTNode objSubnode in p_objNode.Subnodes.Values)
             {
@@ -375,7 +380,7 @@ namespace PSTReaderLib
                 object[] arrValues = p_objValue as object[];
                 if (objType == typeof(string) || objType == typeof(object))
                 {
-                    p_objValue = arrValues != null ? string.Join("; ", arrValues) : p_objValue is byte[] ? BitConverter.ToString((byte[])p_objValue).Replace("-", "") : Convert.ToString(p_objValue);
+                    p_objValue = arrValues != null ? string.Join(", ", arrValues) : p_objValue is byte[] ? BitConverter.ToString((byte[])p_objValue).Replace("-", "") : Convert.ToString(p_objValue);
                 }
                 else if (objType == typeof(string[]))
                 {

@@ -35,24 +35,7 @@ namespace PSTReaderLib
         public bool GetBool(int p_iId)
         {
             object objValue;
-            return TryGetValue(p_iId, out objValue) && (objValue is bool ? (bool)objValue : objValue is int && (int)objValue != 0);
-        }
-
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public double GetDouble(int p_iId)
-        {
-            object objValue;
-            return TryGetValue(p_iId, out objValue) && (objValue is double || objValue is int) ? Convert.ToDouble(objValue) : 0;
-        }
-
-        /// <summary>
-        /// The date value, or p_dtDefault when the property is absent.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public DateTime GetDate(int p_iId, DateTime p_dtDefault)
-        {
-            object objValue;
-            return TryGetValue(p_iId, out objValue) && objValue is DateTime ? (DateTime)objValue : p_dtDefault;
+            return TryGetValue(p_iId, out objValue) && objValue is bool && (bool)objValue;
         }
 
         /// <summary>
@@ -64,18 +47,6 @@ namespace PSTReaderLib
             object objValue;
             TryGetValue(p_iId, out objValue);
             return objValue is string && p_objEncoding != null ? p_objEncoding.GetBytes((string)objValue) : objValue as byte[];
-        }
-
-        /// <summary>
-        /// Multi-valued strings (a single string as one value); an empty array when absent.
-        /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
-        public string[] GetStrings(int p_iId)
-        {
-            object objValue;
-            TryGetValue(p_iId, out objValue);
-            object[] arrValues = objValue as object[] ?? (objValue is string ? new object[] { objValue } : new object[0]);
-            return Array.ConvertAll(arrValues, objItem => objItem as string ?? "");
         }
 
         /// <summary>

@@ -270,7 +270,7 @@ namespace PSTReaderLib
             Set(objItem, "UnRead", (objBag.GetInt(0x0E07) & 1) == 0);
             Set(objItem, "AllowNewTimeProposal", !objBag.GetBool(m_objNames.Id(NameIdMap.PSETID_Appointment, 0x825A)));
             Set(objItem, "Categories", Values(objBag, m_objNames.Id(NameIdMap.PS_PUBLIC_STRINGS, "Keywords")));
-            foreach (object objEntry in objItem is DistListItem ? Values(objBag, m_objNames.Id(NameIdMap.PSETID_Address, 0x8054)) : new object[0])
+            foreach (object objEntry in (objItem is DistListItem ? Values(objBag, m_objNames.Id(NameIdMap.PSETID_Address, 0x8054)) : null) ?? new object[0])
             {
                 // One-off entry ID: flags, provider UID, version, flags (0x8000 Unicode), then name, address type and address.
                 byte[] arrEntry = objEntry as byte[] ?? new byte[0];
@@ -330,7 +330,7 @@ namespace PSTReaderLib
         {
             object objValue;
             p_objBag.TryGetValue(p_iId, out objValue);
-            return objValue as object[] ?? new object[0];
+            return objValue as object[];
         }
 
         /// <summary>

@@ -133,6 +133,7 @@ public class EngineTests
         string path = Copy("support.pst", data => { DamageFolder(data, "Sent Messages"); DamageFolder(data, "Recoverable Items"); });
 
         Folder root = PSTReaderManager.Scan(path, 0, null, null).RootFolder;
+        File.Delete(path);
 
         Assert.Null(Find(root, "Sent Messages"));
         Assert.Equal(6, Find(root, "Drafts").Items.Count);
@@ -149,6 +150,7 @@ public class EngineTests
         Assert.Throws<UnknownPSTFormatException>(() => PSTReaderManager.Scan(path, 0, null, null));
         Assert.Throws<InvalidPSTFileException>(() => PSTReaderManager.Scan(path, 2, null, null));
         PSTReaderManager reader = PSTReaderManager.Scan(path, 1, null, null);
+        File.Delete(path);
         Assert.IsType<PSTReader32Bit>(reader);
         Assert.Single(Find(reader.RootFolder, "Calendar").Items);
     }
@@ -160,6 +162,7 @@ public class EngineTests
         File.WriteAllText(path, "Not an Outlook data file.\r\n");
 
         var error = Assert.Throws<InvalidPSTFileException>(() => PSTReaderManager.Scan(path, 1, null, null));
+        File.Delete(path);
         Assert.Equal("The selected file is not a valid PST file.", error.Message);
     }
 }

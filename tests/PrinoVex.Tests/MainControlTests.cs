@@ -136,7 +136,7 @@ public class MainControlTests : IDisposable
         Open(strPath);
 
         Assert.True(m_objControl.IsDisposed);
-        Assert.Empty(m_objStatus.Where(e => e.StatusPercent == 100));
+        Assert.DoesNotContain(m_objStatus, e => e.StatusPercent == 100);
         Assert.Equal("The selected file is not a valid PST file.", m_objBoxes.Last());
         Assert.Empty(m_objForm.Controls.Find("MainControl", true));
     }

@@ -197,6 +197,7 @@ namespace PrinoVex.Recovery.PST
         [MethodImpl(MethodImplOptions.NoInlining)]
         void refuseFile(string p_strMessage)
         {
+            fireStatus(p_strMessage, 0);
             Util.ShowAlert(Settings.GetSettingValue("BrandName"), Settings.GetSettingValue("AppName"), p_strMessage, Choice.OK, IconType.INFORMATION);
             if (CloseFile != null)
             {
@@ -218,6 +219,10 @@ namespace PrinoVex.Recovery.PST
             objMailbox.Tag = objRoot;
             m_FrmMainObj.addFolder(objRoot, objMailbox);
             objMailbox.Expand();
+            foreach (TreeNode objChild in objMailbox.Nodes)
+            {
+                objChild.Expand();
+            }
             raiseStatus(p_strStatus, 100);
         }
 
@@ -273,6 +278,7 @@ namespace PrinoVex.Recovery.PST
                 int iRow = contentGrid.Rows.Add(objItem.MessageClass, objItem.SenderName, objItem.Subject, dtDate != OutlookItem.NoDate ? dtDate.ToString("g") : "");
                 contentGrid.Rows[iRow].Tag = objItem;
             }
+            contentGrid_SelectionChanged(sender, e);
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -302,8 +308,10 @@ namespace PrinoVex.Recovery.PST
                 {
                     strBody = Encoding.UTF8.GetString(p_objItem.ByteArrHtmlBody);
                 }
-                strBody = WebUtility.HtmlDecode(Regex.Replace(Regex.Replace(strBody ?? "", @"(?is)<(style|script|head)\b.*?</\1>|<!--.*?-->", ""), @"(?s)<[^>]*>", ""));
-                strBody = Regex.Replace(strBody, @"[ \t\r]*\n\s*\n\s*", "\n\n").Trim();
+                // The text of the HTML: its white space as in a browser, a line ended by <br> and by each block.
+                strBody = Regex.Replace(Regex.Replace(strBody ?? "", @"(?is)<(style|script|head)\b.*?</\1>|<!--.*?-->|\s+", " "), @"(?i)<br\s*/?>|</(p|div|tr|li|h\d|table)>", "\n");
+                strBody = WebUtility.HtmlDecode(Regex.Replace(strBody, "<[^>]*>", ""));
+                strBody = Regex.Replace(Regex.Replace(strBody, @"[ \u00a0]*\n[ \u00a0]*", "\n"), @"\n{3,}", "\n\n").Trim();
             }
             previewBody.Text = strBody.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             List<string> objNames = new List<string>();

@@ -60,31 +60,7 @@ namespace PrinoVex.Recovery.Email
                 OutlookItem objItem = p_AttachmentObj.EmbeddedMessage;
                 // 5 is olEmbeddeditem; the embedded message is made with the item's message class.
                 p_RDOAttachmentObj = ((RDOMail)p_objParent).Attachments.Add(objItem.MessageClass, 5, p_AttachmentObj.Position, p_AttachmentObj.DisplayName);
-                RDOMail objRDOMail = p_RDOAttachmentObj.EmbeddedMsg;
-                if (objItem is AppointmentItem)
-                {
-                    RDOAppointmentItem objRDOAppt = (RDOAppointmentItem)objRDOMail;
-                    AppointmentItemToRDOAppt((AppointmentItem)objItem, ref objRDOAppt);
-                }
-                else if (objItem is ContactItem)
-                {
-                    RDOContactItem objRDOCont = (RDOContactItem)objRDOMail;
-                    ContactItemToRDOCont((ContactItem)objItem, ref objRDOCont);
-                }
-                else if (objItem is JournalItem)
-                {
-                    RDOJournalItem objRDOJrnl = (RDOJournalItem)objRDOMail;
-                    JournalItemToRDOJrnl((JournalItem)objItem, ref objRDOJrnl);
-                }
-                else if (objItem is DistListItem)
-                {
-                    RDODistListItem objRDODistLst = (RDODistListItem)objRDOMail;
-                    DistListItemToRDODistLst((DistListItem)objItem, ref objRDODistLst);
-                }
-                else
-                {
-                    EmailItemToRDOMail((EmailItem)objItem, ref objRDOMail, false);
-                }
+                ItemToRDOItem(objItem, p_RDOAttachmentObj.EmbeddedMsg, false);
                 p_RDOAttachmentObj.Save();
             }
             catch (Exception exp)
@@ -92,6 +68,36 @@ namespace PrinoVex.Recovery.Email
                 m_objLogFile.Fatal(exp.Message);
                 m_objLogFile.Fatal(exp.StackTrace);
             }
+        }
+
+        /// <summary>
+        /// Maps p_objItem onto p_RDOMailObj, an RDO item of the same kind, through the conversion
+        /// of its kind.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public bool ItemToRDOItem(OutlookItem p_objItem, RDOMail p_RDOMailObj, bool p_bIsDraft)
+        {
+            if (p_objItem is AppointmentItem)
+            {
+                RDOAppointmentItem objRDOAppt = (RDOAppointmentItem)p_RDOMailObj;
+                return AppointmentItemToRDOAppt((AppointmentItem)p_objItem, ref objRDOAppt);
+            }
+            if (p_objItem is ContactItem)
+            {
+                RDOContactItem objRDOCont = (RDOContactItem)p_RDOMailObj;
+                return ContactItemToRDOCont((ContactItem)p_objItem, ref objRDOCont);
+            }
+            if (p_objItem is JournalItem)
+            {
+                RDOJournalItem objRDOJrnl = (RDOJournalItem)p_RDOMailObj;
+                return JournalItemToRDOJrnl((JournalItem)p_objItem, ref objRDOJrnl);
+            }
+            if (p_objItem is DistListItem)
+            {
+                RDODistListItem objRDODistLst = (RDODistListItem)p_RDOMailObj;
+                return DistListItemToRDODistLst((DistListItem)p_objItem, ref objRDODistLst);
+            }
+            return EmailItemToRDOMail((EmailItem)p_objItem, ref p_RDOMailObj, p_bIsDraft);
         }
 
         /// <summary>

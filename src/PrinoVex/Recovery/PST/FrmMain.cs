@@ -565,11 +565,6 @@ namespace PrinoVex.Recovery.PST
                 Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
                 return;
             }
-            if (!string.IsNullOrEmpty(m_StrFilePath))
-            {
-                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
-                return;
-            }
             OpenFileDialog openScanDialogObj = new OpenFileDialog();
             openScanDialogObj.Filter = "Saved scan(*.ssf)|*.ssf";
             openScanDialogObj.Title = "Open Scan";

@@ -487,31 +487,8 @@ namespace PrinoVex.Recovery.PST
         static RDOMail convertItem(PSTReaderManager p_objReader, OutlookItem p_objItem, RDOFolder p_objFolder)
         {
             RDOMail objMail = p_objFolder.Items.Add(string.IsNullOrEmpty(p_objItem.MessageClass) ? "IPM.Note" : p_objItem.MessageClass);
-            if (p_objItem is AppointmentItem)
-            {
-                RDOAppointmentItem objAppt = (RDOAppointmentItem)objMail;
-                p_objReader.AppointmentItemToRDOAppt((AppointmentItem)p_objItem, ref objAppt);
-            }
-            else if (p_objItem is ContactItem)
-            {
-                RDOContactItem objContact = (RDOContactItem)objMail;
-                p_objReader.ContactItemToRDOCont((ContactItem)p_objItem, ref objContact);
-            }
-            else if (p_objItem is JournalItem)
-            {
-                RDOJournalItem objJournal = (RDOJournalItem)objMail;
-                p_objReader.JournalItemToRDOJrnl((JournalItem)p_objItem, ref objJournal);
-            }
-            else if (p_objItem is DistListItem)
-            {
-                RDODistListItem objDistList = (RDODistListItem)objMail;
-                p_objReader.DistListItemToRDODistLst((DistListItem)p_objItem, ref objDistList);
-            }
-            else
-            {
-                // A draft (message flag unsent) keeps its unsent state.
-                p_objReader.EmailItemToRDOMail((EmailItem)p_objItem, ref objMail, (p_objItem.Flags & 8) != 0);
-            }
+            // A draft (message flag unsent) keeps its unsent state.
+            p_objReader.ItemToRDOItem(p_objItem, objMail, (p_objItem.Flags & 8) != 0);
             return objMail;
         }
 

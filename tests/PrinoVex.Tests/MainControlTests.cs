@@ -156,6 +156,15 @@ public class MainControlTests : IDisposable
         objShown.Init(objLoaded);
         Assert.Equal(Paths(m_objControl.folderTree.Nodes), Paths(objShown.folderTree.Nodes));
         Assert.Same(objLoaded, FrmMain.pstReaderGenericObj);
+        // The loaded scan's items still save.
+        objShown.CreateControl();
+        objShown.Status += (s, e) => m_objStatus.Add(e);
+        objShown.folderTree.Nodes.Find("Drafts", true)[0].Checked = true;
+        m_objStatus.Clear();
+        objShown.RecoverAs(1, Path.Combine(m_strTemp, "loaded.pst"));
+        Pump(() => m_objStatus.Any(e => e.StatusPercent == 100));
+        Assert.Equal("Export completed successfully.", m_objStatus.Last().StrStatus);
+        Assert.Equal(6, XDocument.Load(Path.Combine(m_strTemp, "loaded.pst")).Descendants("Item").Count());
     }
 
     // "folder path:item count" of every folder of a PST store below its root.

@@ -94,6 +94,7 @@ namespace PrinoVex.Recovery.PST
         private String Company_Name = "";
         private ToolStripMenuItem splitPSTToolStripMenuItem;
         private String m_StrFilePath = "";
+        private String m_strRecentFilePath = null;
 
         private String m_strStatusBeforeMouseEnter;
         private int m_iSelectedOption = -1, m_iItemCount = 0;
@@ -514,46 +515,39 @@ namespace PrinoVex.Recovery.PST
             }
         }
 
-        //Pick the PST file to scan
+        //Pick the PST file to scan (the file chosen under Recent files, else from a dialog)
         [MethodImpl(MethodImplOptions.NoInlining)]
         bool browse()
         {
-            OpenFileDialog openPSTDialogObj = new OpenFileDialog();
-            openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
-            openPSTDialogObj.Title = "Open PST File";
-            bool bFlag = openPSTDialogObj.ShowDialog() == DialogResult.OK;
-            if (bFlag)
+            string strFilePath = m_strRecentFilePath;
+            if (string.IsNullOrEmpty(strFilePath))
             {
-                m_StrFilePath = openPSTDialogObj.FileName;
-                SetHeaderTitle();
-                RecentFiles.Add(m_StrFilePath);
+                OpenFileDialog openPSTDialogObj = new OpenFileDialog();
+                openPSTDialogObj.Filter = "MS Outlook file(*.pst)|*.pst";
+                openPSTDialogObj.Title = "Open PST File";
+                if (openPSTDialogObj.ShowDialog() == DialogResult.OK)
+                {
+                    strFilePath = openPSTDialogObj.FileName;
+                }
+                openPSTDialogObj.Dispose();
             }
-            openPSTDialogObj.Dispose();
-            return bFlag;
+            if (string.IsNullOrEmpty(strFilePath))
+            {
+                return false;
+            }
+            m_StrFilePath = strFilePath;
+            SetHeaderTitle();
+            RecentFiles.Add(m_StrFilePath);
+            return true;
         }
 
-        //Scan a file chosen under Recent files
+        //Scan a file chosen under Recent files, as Open PST does
         [MethodImpl(MethodImplOptions.NoInlining)]
         internal void RecentFiles_Click(string p_strFilePath)
         {
-            if (m_bWorkInProgressFlag)
-            {
-                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
-                return;
-            }
-            if (!string.IsNullOrEmpty(m_StrFilePath))
-            {
-                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
-                return;
-            }
-            m_StrFilePath = p_strFilePath;
-            SetHeaderTitle();
-            RecentFiles.Add(m_StrFilePath);
-            if (Company_Name.ToUpper() == "QUARENOR")
-            {
-                panelForUsrControl.Controls.Clear();
-            }
-            initUserControl();
+            m_strRecentFilePath = p_strFilePath;
+            openPSTToolStripMenuItem_Click(this, EventArgs.Empty);
+            m_strRecentFilePath = null;
         }
 
         //Menu option for open scan

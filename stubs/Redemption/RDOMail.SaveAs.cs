@@ -111,11 +111,11 @@ namespace Redemption
         {
             MimeMessage objMime = new MimeMessage();
             if (!string.IsNullOrEmpty(SenderName) || !string.IsNullOrEmpty(SenderEmailAddress))
-                objMime.From.Add(new MailboxAddress(SenderName, SenderEmailAddress ?? ""));
-            foreach (Tuple<string, string, int> objRecipient in RecipientList())
-            {
-                (objRecipient.Item3 == 2 ? objMime.Cc : objRecipient.Item3 == 3 ? objMime.Bcc : objMime.To).Add(new MailboxAddress(objRecipient.Item1, objRecipient.Item2 ?? ""));
-            }
+                SetAddresses(objMime, HeaderId.From, new[] { Tuple.Create(SenderName, SenderEmailAddress, 1) });
+            List<Tuple<string, string, int>> lstRecipients = RecipientList();
+            SetAddresses(objMime, HeaderId.To, lstRecipients.Where(objRecipient => objRecipient.Item3 == 1));
+            SetAddresses(objMime, HeaderId.Cc, lstRecipients.Where(objRecipient => objRecipient.Item3 == 2));
+            SetAddresses(objMime, HeaderId.Bcc, lstRecipients.Where(objRecipient => objRecipient.Item3 == 3));
             objMime.Subject = Subject ?? "";
             if (IsDate(SentOn))
                 objMime.Date = SentOn;
@@ -134,6 +134,17 @@ namespace Redemption
             }
             objMime.Body = objBuilder.ToMessageBody();
             return objMime;
+        }
+
+        /// <summary>
+        /// Sets the header to the names and addresses as they came; MimeKit keeps an address that is no
+        /// RFC 5322 address (an Exchange address such as /O=.../CN=...) as the header's text.
+        /// </summary>
+        private static void SetAddresses(MimeMessage p_objMime, HeaderId p_eHeader, IEnumerable<Tuple<string, string, int>> p_objEntries)
+        {
+            string strValue = string.Join(", ", p_objEntries.Select(objEntry => MimeKit.Utils.MimeUtils.Quote(objEntry.Item1 ?? "") + (string.IsNullOrEmpty(objEntry.Item2) ? "" : " <" + objEntry.Item2 + ">")));
+            if (strValue != "")
+                p_objMime.Headers[p_eHeader] = strValue;
         }
 
         private static string AttachmentName(RDOAttachment p_objAttachment)

@@ -15,12 +15,13 @@ using Xunit;
 using MsgMessage = MsgReader.Outlook.Storage.Message;
 
 // The main window for real (under Xvfb): its modal boxes (the demo notice, alerts, questions) are
-// answered Yes/OK by a timer on the test's thread, which pumps the messages while it waits.
+// answered (Yes/OK unless a test says No) by a timer on the test's thread, which pumps the messages while it waits.
 public class MainControlTests : IDisposable
 {
     readonly System.Windows.Forms.Timer m_objCloser = new System.Windows.Forms.Timer { Interval = 100 };
     readonly List<string> m_objBoxes = new List<string>();
     readonly List<StatusEventArgs> m_objStatus = new List<StatusEventArgs>();
+    DialogResult m_eAnswer = DialogResult.Yes;
     readonly string m_strTemp = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "mainctl-" + Guid.NewGuid())).FullName;
     readonly FrmMain m_objForm;
     MainControl m_objControl;
@@ -32,8 +33,8 @@ public class MainControlTests : IDisposable
         {
             foreach (Form objBox in Application.OpenForms.Cast<Form>().Where(f => f.Modal).ToArray())
             {
-                m_objBoxes.Add((string)objBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(objBox));
-                objBox.DialogResult = DialogResult.Yes;
+                m_objBoxes.Add((string)objBox.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(objBox));
+                objBox.DialogResult = m_eAnswer;
             }
         };
         m_objCloser.Start();
@@ -80,10 +81,16 @@ public class MainControlTests : IDisposable
     // Opens the file as File > Recent files does and waits for the scan's end or the file's close.
     void Open(string p_strPath)
     {
+        m_objStatus.Clear();
         m_objForm.RecentFiles_Click(p_strPath);
         m_objControl = (MainControl)m_objForm.Controls.Find("MainControl", true)[0];
         m_objControl.Status += (s, e) => m_objStatus.Add(e);
         Pump(() => m_objControl.IsDisposed || m_objStatus.Any(e => e.StatusPercent == 100));
+    }
+
+    T Field<T>(string p_strName)
+    {
+        return (T)typeof(FrmMain).GetField(p_strName, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_objForm);
     }
 
     TreeNode Node(string p_strName)
@@ -91,10 +98,16 @@ public class MainControlTests : IDisposable
         return m_objControl.folderTree.Nodes.Find(p_strName, true)[0];
     }
 
-    // Checks the named folders, runs RecoverAs and waits for its end.
+    // Opens support.pst and exports the named folders.
     void Recover(int p_iOption, string p_strPath, params string[] p_strFolders)
     {
         Open(Sample("support.pst"));
+        Export(p_iOption, p_strPath, p_strFolders);
+    }
+
+    // Checks the named folders, runs RecoverAs and waits for its end.
+    void Export(int p_iOption, string p_strPath, params string[] p_strFolders)
+    {
         foreach (string strFolder in p_strFolders)
         {
             Node(strFolder).Checked = true;
@@ -125,6 +138,30 @@ public class MainControlTests : IDisposable
         string strBody = Find<TextBox>("previewBody").Text;
         Assert.True(strBody.Length > 10);
         Assert.DoesNotContain("<", strBody);
+
+        // Close answered No keeps the file: neither Open PST nor Open Scan opens another behind it.
+        m_eAnswer = DialogResult.No;
+        Field<ToolStripMenuItem>("closeToolStripMenuItem").PerformClick();
+        m_objForm.RecentFiles_Click(Sample("sample2.pst"));
+        typeof(FrmMain).GetMethod("openScanToolStripMenuItem_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(m_objForm, new object[] { m_objForm, EventArgs.Empty });
+        Assert.Equal(new[] { "Please close the currently scanned file first.", "Please close the currently scanned file first." }, m_objBoxes.Skip(m_objBoxes.Count - 2));
+        Assert.Single(m_objForm.Controls.Find("MainControl", true));
+        Assert.Contains("(support.pst)", m_objForm.Text);
+
+        // A meeting, a contact and a list show their details.
+        m_eAnswer = DialogResult.Yes;
+        Field<ToolStripMenuItem>("closeToolStripMenuItem").PerformClick();
+        Open(Sample("dist-list.pst"));
+        m_objControl.folderTree.SelectedNode = Node("Calendar");
+        objGrid = Find<DataGridView>("contentGrid");
+        AppointmentItem objAppt = (AppointmentItem)objGrid.Rows[0].Tag;
+        Assert.Contains("Start: " + objAppt.Start.ToString("f") + Environment.NewLine + "End: " + objAppt.End.ToString("f"), Find<TextBox>("previewBody").Text);
+        m_objControl.folderTree.SelectedNode = Node("Contacts");
+        objGrid.CurrentCell = objGrid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is ContactItem).Cells[2];
+        Assert.Contains("Name: contact name 1" + Environment.NewLine, Find<TextBox>("previewBody").Text);
+        Assert.Contains("E-mail: contact1@rjohnson.id.au" + Environment.NewLine, Find<TextBox>("previewBody").Text);
+        objGrid.CurrentCell = objGrid.Rows.Cast<DataGridViewRow>().First(r => r.Tag is DistListItem).Cells[2];
+        Assert.Contains("Member: dist name 2 <dist2@rjohnson.id.au>", Find<TextBox>("previewBody").Text);
     }
 
     [Fact]
@@ -181,7 +218,8 @@ public class MainControlTests : IDisposable
         Recover(1, strPst, "Drafts", "Sent Messages");
 
         Assert.True(m_objControl.IsDisposed);
-        Assert.False(((ToolStripItem)typeof(FrmMain).GetField("MenuItem_SaveAsPST", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(m_objForm)).Enabled);
+        Assert.False(Field<ToolStripItem>("MenuItem_SaveAsPST").Enabled);
+        Assert.Equal("Export completed successfully.", Field<ToolStripItem>("progressStatusLabel").Text);
         Assert.Equal("2", (string)XElement.Load(strPst).Attribute("Format"));
         RDOFolder objTop = (RDOFolder)new RDOSession().LogonPstStore(strPst).IPMRootFolder.Folders[1];
         Assert.Equal(new[] { "Top of Personal Folders:0", "Top of Personal Folders/Drafts:6", "Top of Personal Folders/Sent Messages:11" }, StorePaths(objTop.m_objStore.IPMRootFolder, ""));
@@ -196,6 +234,8 @@ public class MainControlTests : IDisposable
         SpiltBySize.PSTSize = 1;
         MainControl.m_lBytesPerGB = 20000;
 
+        // The second run into the same folder: every part starts empty.
+        Recover(2, m_strTemp, "Sent Messages");
         Recover(2, m_strTemp, "Sent Messages");
 
         string[] arrStores = Directory.GetFiles(m_strTemp, "support_*.pst").OrderBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal).ToArray();
@@ -255,6 +295,22 @@ public class MainControlTests : IDisposable
         Assert.Contains("RCS Support", arrRead[1]);
         Assert.Contains("Daniele Milan", arrRead[2]);
         Assert.Contains("9.5.2", arrRead[3]);
+    }
+
+    [Fact]
+    public void RecoverAsEmlKeepsExchangeAddressesAsTheyCame()
+    {
+        Open(Sample("32-bit.pst"));
+        m_objControl.folderTree.SelectedNode = Node("Calendar");
+        DataGridView objGrid = Find<DataGridView>("contentGrid");
+        Assert.Contains("Date: " + DateTime.Parse((string)objGrid.Rows[0].Cells[3].Value).ToString("f"), Find<Label>("previewHeader").Text);
+
+        Export(3, m_strTemp, "Calendar");
+
+        MimeMessage objEml = MimeMessage.Load(Directory.GetFiles(m_strTemp, "*.eml", SearchOption.AllDirectories).Single());
+        Assert.Equal("\"Cyndy Foulkrod\" </O=INRS/OU=FIRST ADMINISTRATIVE GROUP/CN=RECIPIENTS/CN=CFOULKRO>", objEml.Headers[HeaderId.From]);
+        Assert.Contains("\"Patty Fukasawa\" </O=INRS/OU=FIRST ADMINISTRATIVE GROUP/CN=RECIPIENTS/CN=Pfukasaw>", objEml.Headers[HeaderId.To]);
+        Assert.Contains("\"Vince Raso\" </O=INRS/OU=FIRST ADMINISTRATIVE GROUP/CN=RECIPIENTS/CN=Vraso>", objEml.Headers[HeaderId.Cc]);
     }
 
     static IEnumerable<string> Paths(TreeNodeCollection p_objNodes)

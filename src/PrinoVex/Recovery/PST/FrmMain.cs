@@ -262,6 +262,7 @@ namespace PrinoVex.Recovery.PST
                 closeToolStripMenuItem_Click(sender, new EventArgs());
                 if (sender != m_objMainCntrl)
                 {
+                    progressStatusLabel.Text = se.StrStatus;
                     return;
                 }
             }
@@ -557,6 +558,11 @@ namespace PrinoVex.Recovery.PST
             if (m_bWorkInProgressFlag)
             {
                 Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Another work in progress, Please wait till it finish.", Choice.OK, IconType.INFORMATION);
+                return;
+            }
+            if (!string.IsNullOrEmpty(m_StrFilePath))
+            {
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "Please close the currently scanned file first.", Choice.OK, IconType.INFORMATION);
                 return;
             }
             OpenFileDialog openScanDialogObj = new OpenFileDialog();
@@ -870,7 +876,6 @@ namespace PrinoVex.Recovery.PST
                     return;
                 }
             }
-            m_StrFilePath = "";
             if (Company_Name.ToUpper() == "PRINOVEX" && panelForUsrControl.Controls[0].Visible == false)
             {
                 if (sender.ToString().CompareTo("Open") != 0 && sender != this)
@@ -891,6 +896,7 @@ namespace PrinoVex.Recovery.PST
                     }
                 }
             }
+            m_StrFilePath = "";
             progressBar.Value = 0;
             progressPercentLabel.Text = "0 %";
             if (sender.ToString().CompareTo("Close") == 0)

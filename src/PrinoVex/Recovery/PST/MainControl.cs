@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Runtime.CompilerServices;
-using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Forms;
@@ -178,7 +177,7 @@ namespace PrinoVex.Recovery.PST
                 {
                     m_objLogFile.Fatal(ex.Message);
                     m_objLogFile.Fatal(ex.StackTrace);
-                    invokeUI(new Action<string>(refuseFile), ex is InvalidPSTFileException ? ex.Message : "The selected file is not a valid PST file.");
+                    invokeUI(new Action<string>(refuseFile), "The selected file is not a valid PST file.");
                     return;
                 }
             }
@@ -274,11 +273,18 @@ namespace PrinoVex.Recovery.PST
             }
             foreach (OutlookItem objItem in objFolder.Items)
             {
-                DateTime dtDate = objItem.ReceivedTime != OutlookItem.NoDate ? objItem.ReceivedTime : objItem.SentOn != OutlookItem.NoDate ? objItem.SentOn : objItem.CreationTime;
+                DateTime dtDate = itemDate(objItem);
                 int iRow = contentGrid.Rows.Add(objItem.MessageClass, objItem.SenderName, objItem.Subject, dtDate != OutlookItem.NoDate ? dtDate.ToString("g") : "");
                 contentGrid.Rows[iRow].Tag = objItem;
             }
             contentGrid_SelectionChanged(sender, e);
+        }
+
+        // The date the list and the preview show: received, else sent, else created.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static DateTime itemDate(OutlookItem p_objItem)
+        {
+            return p_objItem.ReceivedTime != OutlookItem.NoDate ? p_objItem.ReceivedTime : p_objItem.SentOn != OutlookItem.NoDate ? p_objItem.SentOn : p_objItem.CreationTime;
         }
 
         [MethodImpl(MethodImplOptions.NoInlining)]
@@ -287,7 +293,7 @@ namespace PrinoVex.Recovery.PST
             showPreview(contentGrid.CurrentRow == null ? null : contentGrid.CurrentRow.Tag as OutlookItem);
         }
 
-        // Shows the headers, the body (plain text, else the HTML's text) and the attachments' names.
+        // Shows the headers, the details of a meeting, a contact or a list, the body (plain text, else the HTML's text) and the attachments' names.
         [MethodImpl(MethodImplOptions.NoInlining)]
         void showPreview(OutlookItem p_objItem)
         {
@@ -296,7 +302,7 @@ namespace PrinoVex.Recovery.PST
                 previewHeader.Text = previewBody.Text = previewAttachments.Text = "";
                 return;
             }
-            DateTime dtDate = p_objItem.SentOn != OutlookItem.NoDate ? p_objItem.SentOn : p_objItem.ReceivedTime;
+            DateTime dtDate = itemDate(p_objItem);
             previewHeader.Text = "From: " + p_objItem.SenderName + (string.IsNullOrEmpty(p_objItem.SenderEmailAddress) ? "" : " <" + p_objItem.SenderEmailAddress + ">")
                 + "\nTo: " + p_objItem.To + "\nCc: " + p_objItem.CC + "\nSubject: " + p_objItem.Subject
                 + "\nDate: " + (dtDate != OutlookItem.NoDate ? dtDate.ToString("f") : "");
@@ -304,16 +310,12 @@ namespace PrinoVex.Recovery.PST
             if (string.IsNullOrEmpty(strBody))
             {
                 strBody = p_objItem.HTMLBody;
-                if (string.IsNullOrEmpty(strBody) && p_objItem.ByteArrHtmlBody != null)
-                {
-                    strBody = Encoding.UTF8.GetString(p_objItem.ByteArrHtmlBody);
-                }
                 // The text of the HTML: its white space as in a browser, a line ended by <br> and by each block.
                 strBody = Regex.Replace(Regex.Replace(strBody ?? "", @"(?is)<(style|script|head)\b.*?</\1>|<!--.*?-->|\s+", " "), @"(?i)<br\s*/?>|</(p|div|tr|li|h\d|table)>", "\n");
                 strBody = WebUtility.HtmlDecode(Regex.Replace(strBody, "<[^>]*>", ""));
                 strBody = Regex.Replace(Regex.Replace(strBody, @"[ \u00a0]*\n[ \u00a0]*", "\n"), @"\n{3,}", "\n\n").Trim();
             }
-            previewBody.Text = strBody.Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
+            previewBody.Text = (itemDetails(p_objItem) + strBody).Replace("\r\n", "\n").Replace("\n", Environment.NewLine);
             List<string> objNames = new List<string>();
             if (p_objItem.Attachments != null)
             {
@@ -323,6 +325,56 @@ namespace PrinoVex.Recovery.PST
                 }
             }
             previewAttachments.Text = objNames.Count > 0 ? "Attachments: " + string.Join("; ", objNames) : "";
+        }
+
+        // The start, end and location of a meeting, the name, company, e-mail addresses and phone numbers
+        // of a contact, the members of a distribution list: a line each, then an empty line.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static string itemDetails(OutlookItem p_objItem)
+        {
+            List<string> objLines = new List<string>();
+            AppointmentItem objAppt = p_objItem as AppointmentItem;
+            ContactItem objContact = p_objItem as ContactItem;
+            DistListItem objList = p_objItem as DistListItem;
+            if (objAppt != null)
+            {
+                addDetails(objLines, "Start", objAppt.Start != OutlookItem.NoDate ? objAppt.Start.ToString("f") : null, "End", objAppt.End != OutlookItem.NoDate ? objAppt.End.ToString("f") : null, "Location", objAppt.Location);
+            }
+            else if (objContact != null)
+            {
+                addDetails(objLines, "Name", objContact.FullName, "Company", objContact.CompanyName,
+                    "E-mail", objContact.Email1Address, "E-mail 2", objContact.Email2Address, "E-mail 3", objContact.Email3Address,
+                    "Business phone", objContact.BusinessTelephoneNumber, "Business phone 2", objContact.Business2TelephoneNumber,
+                    "Home phone", objContact.HomeTelephoneNumber, "Home phone 2", objContact.Home2TelephoneNumber,
+                    "Mobile phone", objContact.MobileTelephoneNumber, "Primary phone", objContact.PrimaryTelephoneNumber,
+                    "Company main phone", objContact.CompanyMainTelephoneNumber, "Assistant phone", objContact.AssistantTelephoneNumber,
+                    "Other phone", objContact.OtherTelephoneNumber, "Callback", objContact.CallbackTelephoneNumber,
+                    "Car phone", objContact.CarTelephoneNumber, "Radio phone", objContact.RadioTelephoneNumber,
+                    "Pager", objContact.PagerNumber, "ISDN", objContact.ISDNNumber, "TTY/TDD phone", objContact.TTYTDDTelephoneNumber,
+                    "Telex", objContact.TelexNumber, "Business fax", objContact.BusinessFaxNumber, "Home fax", objContact.HomeFaxNumber,
+                    "Other fax", objContact.OtherFaxNumber);
+            }
+            else if (objList != null)
+            {
+                foreach (DistListEntry objMember in objList.Members)
+                {
+                    objLines.Add("Member: " + objMember.Name + (string.IsNullOrEmpty(objMember.EmailID) ? "" : " <" + objMember.EmailID + ">"));
+                }
+            }
+            return objLines.Count > 0 ? string.Join("\n", objLines) + "\n\n" : "";
+        }
+
+        // Adds "label: value" for each pair of labels and values whose value is not empty.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        static void addDetails(List<string> p_objLines, params string[] p_strPairs)
+        {
+            for (int i = 0; i < p_strPairs.Length; i += 2)
+            {
+                if (!string.IsNullOrEmpty(p_strPairs[i + 1]))
+                {
+                    p_objLines.Add(p_strPairs[i] + ": " + p_strPairs[i + 1]);
+                }
+            }
         }
 
         // The checked folders with the path of folder names that leads to each below the mailbox.
@@ -406,6 +458,7 @@ namespace PrinoVex.Recovery.PST
                             {
                                 objSession.Logoff();
                                 strStorePath = splitStorePath(p_strPath, ++iStoreNo);
+                                File.Delete(strStorePath);
                                 objSession = new RDOSession();
                                 objStore = objSession.LogonPstStore(strStorePath, iFormat, Path.GetFileNameWithoutExtension(strStorePath));
                                 objMadeFolders.Clear();

@@ -2,6 +2,7 @@ namespace PSTReaderLib
 {
     using System;
     using System.Collections.Generic;
+    using System.Linq;
     using System.Runtime.CompilerServices;
     using System.Text;
 
@@ -13,10 +14,12 @@ namespace PSTReaderLib
     {
         public static readonly Guid PS_MAPI = new Guid("00020328-0000-0000-C000-000000000046");
         public static readonly Guid PS_PUBLIC_STRINGS = new Guid("00020329-0000-0000-C000-000000000046");
+        public static readonly Guid PS_INTERNET_HEADERS = new Guid("00020386-0000-0000-C000-000000000046");
         public static readonly Guid PSETID_Appointment = new Guid("00062002-0000-0000-C000-000000000046");
         public static readonly Guid PSETID_Address = new Guid("00062004-0000-0000-C000-000000000046");
         public static readonly Guid PSETID_Common = new Guid("00062008-0000-0000-C000-000000000046");
         public static readonly Guid PSETID_Log = new Guid("0006200A-0000-0000-C000-000000000046");
+        public static readonly Guid PSETID_Remote = new Guid("00062014-0000-0000-C000-000000000046");
         public static readonly Guid PSETID_Meeting = new Guid("6ED8DA90-450B-101B-98DA-00AA003F1305");
 
         private Dictionary<string, int> m_dicIds = new Dictionary<string, int>();
@@ -70,6 +73,17 @@ namespace PSTReaderLib
         {
             int iId;
             return m_dicIds.TryGetValue(p_objGuid + ":" + p_strName, out iId) ? iId : 0;
+        }
+
+        /// <summary>
+        /// The string names a property set has in this file, with their property IDs.
+        /// </summary>
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public IEnumerable<KeyValuePair<string, int>> Names(Guid p_objGuid)
+        {
+            string strPrefix = p_objGuid + ":";
+            return m_dicIds.Where(objEntry => objEntry.Key.StartsWith(strPrefix) && !objEntry.Key.StartsWith(strPrefix + "#"))
+                .Select(objEntry => new KeyValuePair<string, int>(objEntry.Key.Substring(strPrefix.Length), objEntry.Value));
         }
     }
 }

@@ -8,6 +8,7 @@ namespace PSTReaderLib
     using System.Runtime.CompilerServices;
     using System.Text;
 
+    using PrinoVex.Email;
     using PrinoVex.Recovery.Email;
 
     /// <summary>
@@ -23,7 +24,7 @@ namespace PSTReaderLib
         private static readonly log4net.ILog m_objLogFile = log4net.LogManager.GetLogger(typeof(PSTScanner));
 
         // Item fields and the properties they are read from: a property ID in hex (4 digits), or a
-        // property set (A appointment, C common, D address, L log, M meeting) and the LID in hex.
+        // property set (A appointment, C common, D address, L log, M meeting, R remote) and the LID in hex.
         private const string COMMON = "Body=1000 MessageClass=001A SenderName=0C1A SenderEmailAddress=0C1F SenderEmailType=0C1E " +
             "SenderEntryID=0C19 SentOnBehalfOfName=0042 SentOnBehalfOfEmailAddress=0065 SentOnBehalfOfEmailType=0064 SentOnBehalfOfEntryID=0041 " +
             "ReceivedByName=0040 ReceivedOnBehalfOfName=0044 ReceivedOnBehalfOfEntryID=0043 To=0E04 CC=0E03 BCC=0E02 SentOn=0039 ReceivedTime=0E06 " +
@@ -33,14 +34,15 @@ namespace PSTReaderLib
             "TransportMessageHeader=007D InternetMessageID=1035 FlagStatus=1090 FlagIcon=1095 FlagRequest=C8530 ReminderSet=C8503 " +
             "ReminderTime=C8502 ReminderMinutesBeforeStart=C8501 ReminderOverrideDefault=C851C ReminderPlaySound=C851E ReminderSoundFile=C851F " +
             "BillingInformation=C8535 Mileage=C8534 Companies=C8539 Contacts=C853A NoAging=C850E VotingResponse=C8524 InetAcctName=C8580 " +
-            "InetAcctID=C8581 ";
+            "InetAcctID=C8581 TaskMode=C8518 NextSendAcct=0E29 PrimarySentAcct=0E28 ListUnsubscribe=1045 RemoteEID=R8F01 ";
         private const string APPOINTMENT = "Start=A820D End=A820E Location=A8208 AllDayEvent=A8215 BusyStatus=A8205 IntendedBusyStatus=A8224 " +
             "Duration=A8213 IsRecurring=A8223 RecurrenceType=A8231 RecurrencePattern=A8232 ApptColor=A8214 ApptAuxFlags=A8207 TimeZone=A8234 " +
             "ClipStart=A8235 ClipEnd=A8236 CommonStart=C8516 CommonEnd=C8517 GlobalAppointmentID=M0003 RequiredAttendees=0E04 " +
             "OptionalAttendees=0E03 Resources=0E02 RequiredAttendees=A823B OptionalAttendees=A823C ResponseRequested=0063 ReplyTime=A8220 " +
             "ApptCounterProposal=A8257 ApptProposalNum=A8259 ApptCounterProposalDuration=A8256 IsOnlineMeeting=A8240 NetMeetingServer=A8242 " +
             "NetMeetingOrganizerAlias=A8243 NetMeetingAutoStart=A8244 ConferenceServerAllowExternal=A8246 NetMeetingDocPathName=A8247 " +
-            "NetShowURL=A8248 ConferenceServerPassword=A8249 MeetingWorkspaceURL=A8209 MeetingRequestWasSent=A8229";
+            "NetShowURL=A8248 ConferenceServerPassword=A8249 MeetingWorkspaceURL=A8209 MeetingRequestWasSent=A8229 RecurrenceState=A8216 " +
+            "AutoStartWhen=A8245";
         private const string CONTACT = "FirstName=3A06 LastName=3A11 MiddleName=3A44 FullName=3001 Title=3A45 Suffix=3A05 NickName=3A4F " +
             "Initials=3A0A CompanyName=3A16 Department=3A18 JobTitle=3A17 OfficeLocation=3A19 Profession=3A46 ManagerName=3A4E " +
             "AssistantName=3A30 Spouse=3A48 Birthday=3A42 Anniversary=3A41 Gender=3A4D Hobby=3A43 Language=3A0C Location=3A0D " +
@@ -62,7 +64,8 @@ namespace PSTReaderLib
             "Fax2AddrType=D80C2 Fax2EmailAddress=D80C3 Fax2OriginalDisplayName=D80C4 Fax3AddrType=D80D2 Fax3EmailAddress=D80D3 " +
             "Fax3OriginalDisplayName=D80D4 InternetFreeBusyAddress=D80D8 YomiFirstName=D802C YomiLastName=D802D YomiCompanyName=D802E " +
             "User1=D804F User2=D8050 User3=D8051 User4=D8052 HomeAddressCountryCode=D80DA WorkAddressCountryCode=D80DB " +
-            "OtherAddressCountryCode=D80DC AddressCountryCode=D80DD";
+            "OtherAddressCountryCode=D80DC AddressCountryCode=D80DD ReplyRequested=0C17 ResponseRequested=0063 ReferredBy2=D800E " +
+            "ConfServerNames=D8056 ConfDefServerIndex=D8057 ContactItemData=D8007";
         private const string JOURNAL = "Type=L8700 Start=L8706 End=L8708 Duration=L8707 DocPrinted=L870E DocSaved=L870F DocRouted=L8710 DocPosted=L8711";
         private const string DISTLIST = "DLName=D8053 CheckSum=D804C";
         private const string ATTACHMENT = "DisplayName=3001 FileName=3704 FileName=3707 PathName=3708 PathName=370D Type=3705 Position=370B " +
@@ -270,6 +273,23 @@ namespace PSTReaderLib
             Set(objItem, "UnRead", (objBag.GetInt(0x0E07) & 1) == 0);
             Set(objItem, "AllowNewTimeProposal", !objBag.GetBool(m_objNames.Id(NameIdMap.PSETID_Appointment, 0x825A)));
             Set(objItem, "Categories", Values(objBag, m_objNames.Id(NameIdMap.PS_PUBLIC_STRINGS, "Keywords")));
+            object objXMailer;
+            objBag.TryGetValue(m_objNames.Id(NameIdMap.PS_INTERNET_HEADERS, "x-mailer"), out objXMailer);
+            Set(objItem, "XMailer", objXMailer);
+            // A contact's user-defined fields: public-string properties with string names that its field definitions
+            // (PidLidPropertyDefinitionStream) name, each as NmidNameLength and the Unicode NmidName.
+            string strDefinitions = BitConverter.ToString(objBag.GetBytes(m_objNames.Id(NameIdMap.PSETID_Common, 0x8540)) ?? new byte[0]);
+            foreach (KeyValuePair<string, int> objName in objItem is ContactItem ? m_objNames.Names(NameIdMap.PS_PUBLIC_STRINGS) : new KeyValuePair<string, int>[0])
+            {
+                object objValue;
+                if (strDefinitions.Contains(BitConverter.ToString(BitConverter.GetBytes((ushort)objName.Key.Length).Concat(Encoding.Unicode.GetBytes(objName.Key)).ToArray()))
+                    && objBag.TryGetValue(objName.Value, out objValue))
+                {
+                    UDefProp objProperty = new UDefProp { name = objName.Key };
+                    Set(objProperty, "value", objValue);
+                    ((ContactItem)objItem).UserProperties.Add(objProperty);
+                }
+            }
             foreach (object objEntry in (objItem is DistListItem ? Values(objBag, m_objNames.Id(NameIdMap.PSETID_Address, 0x8054)) : null) ?? new object[0])
             {
                 // One-off entry ID: flags, provider UID, version, flags (0x8000 Unicode), then name, address type and address.
@@ -348,7 +368,7 @@ namespace PSTReaderLib
                     string strSource = strEntry.Substring(strEntry.IndexOf('=') + 1);
                     int iId = strSource.Length == 4 ? Convert.ToInt32(strSource, 16) : m_objNames.Id(
                         strSource[0] == 'A' ? NameIdMap.PSETID_Appointment : strSource[0] == 'C' ? NameIdMap.PSETID_Common : strSource[0] == 'D' ? NameIdMap.PSETID_Address
-                        : strSource[0] == 'L' ? NameIdMap.PSETID_Log : NameIdMap.PSETID_Meeting, Convert.ToInt32(strSource.Substring(1), 16));
+                        : strSource[0] == 'L' ? NameIdMap.PSETID_Log : strSource[0] == 'R' ? NameIdMap.PSETID_Remote : NameIdMap.PSETID_Meeting, Convert.ToInt32(strSource.Substring(1), 16));
                     lstMap.Add(new KeyValuePair<string, int>(strEntry.Substring(0, strEntry.IndexOf('=')), iId));
                 }
             }

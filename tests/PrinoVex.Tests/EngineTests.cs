@@ -128,6 +128,28 @@ public class EngineTests
     }
 
     [Fact]
+    public void DistListFileGivesRecurringMeetingWithExceptionsContactAndListMembers()
+    {
+        Folder top = Find(PSTReaderManager.Scan(Sample("dist-list.pst"), 0, null, null).RootFolder, "Top of Personal Folders");
+
+        var meeting = Assert.IsType<AppointmentItem>(Assert.Single(Find(top, "Calendar").Items));
+        Assert.Equal("Test appointment", meeting.Subject);
+        Assert.Equal(new DateTime(2016, 8, 2, 15, 0, 0, DateTimeKind.Utc).ToLocalTime(), meeting.Start);
+        Assert.True(meeting.IsRecurring);
+        Assert.Equal("every Tuesday from 8:00 AM to 8:30 AM", meeting.RecurrencePattern);
+        // The recurrence blob in hex: reader and writer version 0x3004, then weekly (0x200B).
+        Assert.StartsWith("043004300B20", meeting.RecurrenceState);
+        Assert.Equal(new[] { "This is the appointment at 9", "This is the one at 10" }, meeting.Attachments.Select(a => a.EmbeddedMessage.Body.Trim()));
+        List<OutlookItem> contacts = Find(top, "Contacts").Items;
+        ContactItem contact = contacts.OfType<ContactItem>().Single();
+        Assert.Equal("contact name 1", contact.FullName);
+        Assert.Equal("contact1@rjohnson.id.au", contact.Email1Address);
+        DistListItem list = contacts.OfType<DistListItem>().Single();
+        Assert.Equal("test dist list", list.DLName);
+        Assert.Equal(new[] { "contact name 1 <contact1@rjohnson.id.au>", "dist name 1 <dist1@rjohnson.id.au>", "dist name 2 <dist2@rjohnson.id.au>" }, list.Members.Select(m => m.Name + " <" + m.EmailID + ">"));
+    }
+
+    [Fact]
     public void DamagedFoldersGiveOrphanAndRecoveredFolders()
     {
         string path = Copy("support.pst", data => { DamageFolder(data, "Sent Messages"); DamageFolder(data, "Recoverable Items"); });

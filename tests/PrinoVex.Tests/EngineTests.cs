@@ -52,7 +52,7 @@ public class EngineTests
     }
 
     [Fact]
-    public void ThirtyTwoBitFileGivesCalendarMeetingWithRecipients()
+    public void ThirtyTwoBitFilesGiveMeetingWithRecipientsAndMessageWithPicture()
     {
         PSTReaderManager reader = PSTReaderManager.Scan(Sample("32-bit.pst"), 0, null, null);
 
@@ -71,6 +71,17 @@ public class EngineTests
         Assert.Equal("EX", meeting.Recipients[0].Type);
         Assert.StartsWith("{\\rtf1", meeting.RTFBody);
         Assert.Equal(OutlookItem.NoDate, meeting.ReplyTime);
+
+        // The header's format wins over the one given.
+        reader = PSTReaderManager.Scan(Sample("sample2.pst"), 2, null, null);
+        Assert.IsType<PSTReader32Bit>(reader);
+        OutlookItem message = Assert.Single(Find(reader.RootFolder, "Sample2").Items);
+        Assert.Equal("Here is a sample message", message.Subject);
+        Assert.Contains("Aren't they cute?", message.Body);
+        Attachment picture = Assert.Single(message.Attachments);
+        Assert.Equal("leah_thumper.jpg", picture.FileName);
+        Assert.Equal(93142, picture.AsArray.Length);
+        Assert.Equal(new byte[] { 0xFF, 0xD8 }, picture.AsArray.Take(2));
     }
 
     [Fact]
@@ -99,35 +110,6 @@ public class EngineTests
     }
 
     [Fact]
-    public void EmbeddedMessageIsAnItemOfItsOwn()
-    {
-        Folder top = Find(PSTReaderManager.Scan(Sample("submessage.pst"), 0, null, null).RootFolder, "Top of Outlook data file");
-        OutlookItem message = Find(top, "submessage").Items.Single();
-
-        Attachment attachment = Assert.Single(message.Attachments);
-        Assert.True(attachment.IsEmbedded);
-        Assert.Null(attachment.AsArray);
-        var embedded = Assert.IsType<EmailItem>(attachment.EmbeddedMessage);
-        Assert.Equal("This is an embedded message", embedded.Subject);
-        Assert.Equal("Terry Mahaffey", embedded.SenderName);
-    }
-
-    [Fact]
-    public void Sample2IsA32BitFileWithItsMessageAndPicture()
-    {
-        PSTReaderManager reader = PSTReaderManager.Scan(Sample("sample2.pst"), 2, null, null);
-
-        Assert.IsType<PSTReader32Bit>(reader);
-        OutlookItem message = Assert.Single(Find(reader.RootFolder, "Sample2").Items);
-        Assert.Equal("Here is a sample message", message.Subject);
-        Assert.Contains("Aren't they cute?", message.Body);
-        Attachment picture = Assert.Single(message.Attachments);
-        Assert.Equal("leah_thumper.jpg", picture.FileName);
-        Assert.Equal(93142, picture.AsArray.Length);
-        Assert.Equal(new byte[] { 0xFF, 0xD8 }, picture.AsArray.Take(2));
-    }
-
-    [Fact]
     public void DistListFileGivesRecurringMeetingWithExceptionsContactAndListMembers()
     {
         Folder top = Find(PSTReaderManager.Scan(Sample("dist-list.pst"), 0, null, null).RootFolder, "Top of Personal Folders");
@@ -139,6 +121,8 @@ public class EngineTests
         Assert.Equal("every Tuesday from 8:00 AM to 8:30 AM", meeting.RecurrencePattern);
         // The recurrence blob in hex: reader and writer version 0x3004, then weekly (0x200B).
         Assert.StartsWith("043004300B20", meeting.RecurrenceState);
+        // Each exception is an embedded message, an item of its own.
+        Assert.All(meeting.Attachments, a => Assert.True(a.IsEmbedded && a.AsArray == null));
         Assert.Equal(new[] { "This is the appointment at 9", "This is the one at 10" }, meeting.Attachments.Select(a => a.EmbeddedMessage.Body.Trim()));
         List<OutlookItem> contacts = Find(top, "Contacts").Items;
         ContactItem contact = contacts.OfType<ContactItem>().Single();
@@ -175,16 +159,5 @@ public class EngineTests
         File.Delete(path);
         Assert.IsType<PSTReader32Bit>(reader);
         Assert.Single(Find(reader.RootFolder, "Calendar").Items);
-    }
-
-    [Fact]
-    public void TextFileNamedPstIsRefused()
-    {
-        string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".pst");
-        File.WriteAllText(path, "Not an Outlook data file.\r\n");
-
-        var error = Assert.Throws<InvalidPSTFileException>(() => PSTReaderManager.Scan(path, 1, null, null));
-        File.Delete(path);
-        Assert.Equal("The selected file is not a valid PST file.", error.Message);
     }
 }

@@ -26,6 +26,7 @@ namespace Redemption
 
         public void Save()
         {
+            // Nothing to write: the attachment is kept in its message, which its own Save writes.
         }
     }
 

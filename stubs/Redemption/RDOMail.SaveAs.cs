@@ -24,18 +24,13 @@ namespace Redemption
     {
         internal RDOFolder m_objFolder;
         internal XElement m_objXml;
-        internal string m_strMsgPath;
 
         /// <summary>
-        /// Writes the message into its folder's store, or into the MSG file it was made for.
+        /// Writes the message into its folder's store.
         /// </summary>
         public void Save()
         {
-            if (m_strMsgPath != null)
-            {
-                SaveAs(m_strMsgPath, rdoSaveAsType.olMSG);
-            }
-            else if (m_objFolder != null)
+            if (m_objFolder != null)
             {
                 if (m_objXml == null)
                     m_objFolder.Items.m_lstItems.Add(this);

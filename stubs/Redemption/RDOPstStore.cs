@@ -80,11 +80,6 @@ namespace Redemption
         public RDOFolders Folders { get; private set; }
         public RDOItems Items { get; private set; }
 
-        public void Save()
-        {
-            m_objStore.Write();
-        }
-
         internal XElement ToXml()
         {
             return new XElement("Folder", new XAttribute("Name", Name), Items.m_lstItems.Select(objItem => objItem.m_objXml), Folders.m_lstItems.Select(objFolder => objFolder.ToXml()));

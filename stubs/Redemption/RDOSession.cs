@@ -1,6 +1,6 @@
 // Stands in for Redemption's RDOSession (Outlook MAPI), which needs Outlook and is not on these
 // machines. Own code, written from the exports' calls: PST stores kept by the stand-in in
-// RDOPstStore.cs, and messages kept as MSG files.
+// RDOPstStore.cs.
 namespace Redemption
 {
     public class RDOSession
@@ -12,16 +12,6 @@ namespace Redemption
         public RDOStore LogonPstStore(string Path, int Format = 1, string DisplayName = "", string Password = "", int Encryption = 0)
         {
             return RDOStore.Open(Path, Format, DisplayName);
-        }
-
-        /// <summary>
-        /// A new message of the class's kind whose Save writes the MSG file at Path.
-        /// </summary>
-        public RDOMail CreateMessageFromMsgFile(string Path, string MessageClass)
-        {
-            RDOMail objMail = RDOMail.Create(MessageClass);
-            objMail.m_strMsgPath = Path;
-            return objMail;
         }
 
         /// <summary>

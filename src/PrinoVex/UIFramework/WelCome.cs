@@ -29,19 +29,16 @@ namespace PrinoVex.UIFramework
 
         public string FirstLink
         {
-            get { return m_objFirstLink.Text; }
             set { m_objFirstLink.Text = value; }
         }
 
         public string FirstLinkText
         {
-            get { return m_objFirstLinkText.Text; }
             set { m_objFirstLinkText.Text = value; }
         }
 
         public string SecondLinkText
         {
-            get { return m_objSecondLinkText.Text; }
             set { m_objSecondLinkText.Text = value; }
         }
 

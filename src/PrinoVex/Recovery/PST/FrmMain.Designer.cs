@@ -260,13 +260,12 @@ namespace PrinoVex.Recovery.PST
             this.progressBar.Visible = false;
             this.progressPercentLabel.Visible = false;
             //
-            // mainImages, mainImages2: blank placeholders under the keys the tree and the item list ask for
+            // mainImages: blank placeholders under the keys the tree and the item list ask for
             //
             foreach (string strKey in new string[] { "Inbox.ico", "Outbox.ico", "SentItems.ico", "drafts.gif", "JunkEmail.ico", "DeletedItems.ico",
                 "Contacts.ico", "Journals.ico", "Notes.ico", "Tasks.ico", "Calendar.ico", "SearchFolders.ico", "Folders.ico", "Groups.ico", "icon2.ico" })
             {
                 this.mainImages.Images.Add(strKey, new Bitmap(16, 16));
-                this.mainImages2.Images.Add(strKey, new Bitmap(16, 16));
             }
             //
             // imagePanel: the banner

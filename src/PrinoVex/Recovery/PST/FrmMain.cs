@@ -321,7 +321,7 @@ namespace PrinoVex.Recovery.PST
 
         //Check whether the folder is valid for the folder tree view
         [MethodImpl(MethodImplOptions.NoInlining)]
-        internal static bool checkAnyValidFolder(Folder p_ParentFolderObj)
+        static bool checkAnyValidFolder(Folder p_ParentFolderObj)
         {
             int iCounter = 0;
             bool bFlag = true;

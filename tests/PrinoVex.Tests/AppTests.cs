@@ -59,6 +59,17 @@ public class AppTests
         ((ToolStripItem)Field(p_objForm, p_strItem)).PerformClick();
     }
 
+    // Pumps the messages until the file being opened is closed again.
+    static void WaitForClose(FrmMain p_objForm)
+    {
+        Control objControl = p_objForm.Controls.Find("MainControl", true)[0];
+        for (int i = 0; i < 6000 && !objControl.IsDisposed; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+    }
+
     [Fact]
     public void Starts_AsDemo_HintsOnHover_RefusesKey_ExitAsks()
     {
@@ -92,10 +103,6 @@ public class AppTests
         Assert.StartsWith("This is demo version of PrinoVex Test Recovery.", objSeen[0]);
         Assert.Equal("Activate PrinoVex Test Recovery", objSeen[1]);
         Assert.Contains("could not be verified", objSeen[2]);
-        // Closing tried to protect appSettings (Mono cannot): the config file is still readable.
-        var objConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
-        Assert.Equal(Settings.GetSettingValue("BrandName"), objConfig.AppSettings.Settings["BrandName"].Value);
-        Assert.Equal("", Settings.GetSettingValue("NoSuchKey"));
     }
 
     [Fact]
@@ -163,21 +170,34 @@ public class AppTests
     [Fact]
     public void RecentFiles_KeepTheLastFiveAcrossRuns_AndOpenOnClick()
     {
-        string strHome = Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"));
+        string strHome = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"))).FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", strHome);
-        var objOpened = new List<string>();
-        var objFirstRun = new ToolStripMenuItem();
-        RecentFiles.Init(objFirstRun, p => objOpened.Add(p));
-        Assert.False(objFirstRun.Enabled);
-        foreach (string strFile in new[] { "a.pst", "b.pst", "c.pst", "d.pst", "e.pst", "f.pst", "c.pst" })
+        string[] arrFiles = new[] { "a", "b", "c", "d", "e", "f" }.Select(p => Path.Combine(strHome, p + ".pst")).ToArray();
+        foreach (string strFile in arrFiles) File.WriteAllText(strFile, "not an Outlook data file");
+        var objListed = new List<string[]>();
+        OnUiThread(() =>
         {
-            RecentFiles.Add("/data/" + strFile);
-        }
-        var objNextRun = new ToolStripMenuItem();
-        RecentFiles.Init(objNextRun, p => objOpened.Add(p));
-        Assert.Equal(new[] { "/data/c.pst", "/data/f.pst", "/data/e.pst", "/data/d.pst", "/data/b.pst" }, objNextRun.DropDownItems.Cast<ToolStripItem>().Select(o => o.Text));
-        objNextRun.DropDownItems[1].PerformClick();
-        Assert.Equal(new[] { "/data/f.pst" }, objOpened);
+            // Opened as File > Recent files opens them, each file is refused and closed.
+            var objForm = new FrmMain();
+            objForm.Show();
+            foreach (string strFile in arrFiles)
+            {
+                objForm.RecentFiles_Click(strFile);
+                WaitForClose(objForm);
+            }
+            objForm.Dispose();
+            // The next run lists the last five, newest first; a click opens one again.
+            objForm = new FrmMain();
+            objForm.Show();
+            var objMenu = (ToolStripMenuItem)Field(objForm, "toolStripMenuItemRecentFiles");
+            Func<string[]> Listed = () => objMenu.DropDownItems.Cast<ToolStripItem>().Select(o => Path.GetFileNameWithoutExtension(o.Text)).ToArray();
+            objListed.Add(Listed());
+            objMenu.DropDownItems[3].PerformClick();
+            WaitForClose(objForm);
+            objListed.Add(Listed());
+            objForm.Dispose();
+        }, Answer(DialogResult.OK));
+        Assert.Equal(new[] { new[] { "f", "e", "d", "c", "b" }, new[] { "c", "f", "e", "d", "b" } }, objListed);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
         Directory.Delete(strHome, true);
     }

@@ -24,48 +24,44 @@ public class ConversionTests
     }
 
     [Theory, InlineData(32), InlineData(64)]
-    public void MailCarriesValuesInlineAndPlainAttachments(int bits)
+    public void MailCarriesValuesInlinePlainAndEmbeddedAttachments(int bits)
     {
         string html = "<html><head><meta charset=\"iso-8859-1\"></head><body>café <img src=\"cid:img1\"></body></html>";
         byte[] raw = Encoding.GetEncoding("iso-8859-1").GetBytes(html);
+        var inner = new AppointmentItem { MessageClass = "IPM.Appointment", Subject = "Inner", Start = Sent };
+        var noCharset = new EmailItem { MessageClass = "IPM.Note", Subject = "Raw", Importance = 7, FlagIcon = 9, ByteArrHtmlBody = new byte[] { 60, 98, 62 } };
         EmailItem mail = Mail(
             new Attachment { AsArray = new byte[] { 1, 2 }, DisplayName = "pic.png", FileName = "pic.png", ContentID = "img1", Hidden = true, Position = 1 },
-            new Attachment { AsArray = new byte[] { 3 }, DisplayName = "a.txt", FileName = "a.txt", Hidden = true, Position = 2 });
+            new Attachment { AsArray = new byte[] { 3 }, DisplayName = "a.txt", FileName = "a.txt", Hidden = true, Position = 2 },
+            new Attachment { IsEmbedded = true, EmbeddedMessage = inner, DisplayName = "Inner" },
+            new Attachment { IsEmbedded = true, EmbeddedMessage = noCharset, DisplayName = "Raw" });
         mail.ByteArrHtmlBody = raw;
         mail.HTMLBody = Encoding.UTF8.GetString(raw);
-        var rdo = new RDOMail();
+        mail.Sensitivity = 4;
+        mail.BodyFormat = 4;
+        mail.SentOn = OutlookItem.NoDate;
+        var rdo = new RDOMail { Sensitivity = 3, BodyFormat = 1, SentOn = Sent.AddDays(1), ReminderTime = Sent };
 
         Assert.True(Reader(bits).EmailItemToRDOMail(mail, ref rdo, false));
 
-        Assert.Equal(new object[] { "Hello", "plain", "Ann", "ann@x.org", "Bob", Sent, Sent, 2, 3, true }, new object[] { rdo.Subject, rdo.Body, rdo.SenderName, rdo.SenderEmailAddress, rdo.To, rdo.ReceivedTime, rdo.SentOn, rdo.Importance, rdo.FlagIcon, rdo.Sent });
+        Assert.Equal(new object[] { "Hello", "plain", "Ann", "ann@x.org", "Bob", Sent, 2, 3, true }, new object[] { rdo.Subject, rdo.Body, rdo.SenderName, rdo.SenderEmailAddress, rdo.To, rdo.ReceivedTime, rdo.Importance, rdo.FlagIcon, rdo.Sent });
+        // No date and out-of-range values leave the message's own alone.
+        Assert.Equal(new object[] { 3, 1, Sent.AddDays(1), Sent }, new object[] { rdo.Sensitivity, rdo.BodyFormat, rdo.SentOn, rdo.ReminderTime });
         Assert.Contains("café", rdo.HTMLBody);
-        Assert.Equal(2, rdo.Attachments.Count);
-        RDOAttachment inline = rdo.Attachments[1], plain = rdo.Attachments[2];
+        Assert.Equal(4, rdo.Attachments.Count);
+        RDOAttachment inline = rdo.Attachments[1], plain = rdo.Attachments[2], att = rdo.Attachments[3];
         Assert.Equal("img1", inline["http://schemas.microsoft.com/mapi/proptag/0x3712001E"]);
         Assert.True(inline.Hidden);
         Assert.Equal(new byte[] { 3 }, plain.AsArray);
         Assert.Equal("a.txt", plain.FileName);
         Assert.False(plain.Hidden);
         Assert.Null(rdo[NAMED + "8514000B"]);
-    }
-
-    [Theory, InlineData(32), InlineData(64)]
-    public void MailLeavesNoDateAndOutOfRangeValuesAlone(int bits)
-    {
-        EmailItem mail = Mail();
-        mail.Importance = 7;
-        mail.FlagIcon = 9;
-        mail.Sensitivity = 4;
-        mail.BodyFormat = 4;
-        mail.SentOn = OutlookItem.NoDate;
-        mail.ByteArrHtmlBody = new byte[] { 60, 98, 62 };
-        var rdo = new RDOMail { Importance = 1, FlagIcon = 2, Sensitivity = 3, BodyFormat = 1, SentOn = Sent, ReminderTime = Sent };
-
-        Reader(bits).EmailItemToRDOMail(mail, ref rdo, true);
-
-        Assert.Equal(new object[] { 1, 2, 3, 1, Sent, Sent, false }, new object[] { rdo.Importance, rdo.FlagIcon, rdo.Sensitivity, rdo.BodyFormat, rdo.SentOn, rdo.ReminderTime, rdo.Sent });
+        // An embedded message goes through the conversion of its own kind.
+        var embedded = Assert.IsType<RDOAppointmentItem>(att.EmbeddedMsg);
+        Assert.Equal(new object[] { "Inner", "Inner", Sent, "IPM.Appointment" }, new object[] { att.DisplayName, embedded.Subject, embedded.Start, embedded.MessageClass });
         // No codepage and no charset: the raw HTML bytes go to PR_HTML as they are.
-        Assert.Equal(mail.ByteArrHtmlBody, rdo[0x10130102]);
+        RDOMail rawMail = rdo.Attachments[4].EmbeddedMsg;
+        Assert.Equal(new object[] { noCharset.ByteArrHtmlBody, 0, 0 }, new object[] { rawMail[0x10130102], rawMail.Importance, rawMail.FlagIcon });
     }
 
     [Theory, InlineData(32), InlineData(64)]
@@ -133,20 +129,6 @@ public class ConversionTests
 
         Assert.Equal(new object[] { "Team", "Team", true, 2 }, new object[] { rdo.Subject, rdo.DLName, rdo.Sent, rdo.Members.Count });
         Assert.Equal(new object[] { "Bob", "bob@x.org", "SMTP" }, new object[] { rdo.Members[2].Name, rdo.Members[2].Address, rdo.Members[2][0x3002001F] });
-    }
-
-    [Theory, InlineData(32), InlineData(64)]
-    public void MailCarriesEmbeddedMessageThroughItsKind(int bits)
-    {
-        var inner = new AppointmentItem { MessageClass = "IPM.Appointment", Subject = "Inner", Start = Sent };
-        EmailItem mail = Mail(new Attachment { IsEmbedded = true, EmbeddedMessage = inner, DisplayName = "Inner" });
-        var rdo = new RDOMail();
-
-        Assert.True(Reader(bits).EmailItemToRDOMail(mail, ref rdo, false));
-
-        RDOAttachment att = rdo.Attachments[1];
-        var embedded = Assert.IsType<RDOAppointmentItem>(att.EmbeddedMsg);
-        Assert.Equal(new object[] { "Inner", "Inner", Sent, "IPM.Appointment" }, new object[] { att.DisplayName, embedded.Subject, embedded.Start, embedded.MessageClass });
     }
 
     [Fact]

@@ -106,6 +106,31 @@ public class AppTests
     }
 
     [Fact]
+    public void Starts_UnderQuareNor_WithTheMainControlAndNoHelpContents()
+    {
+        // The brand set in the configuration Mono's ConfigurationManager keeps for the run.
+        object objSystem = typeof(System.Configuration.ConfigurationManager).GetProperty("ConfigurationSystem", Any).GetValue(null);
+        var objSettings = ((System.Configuration.Configuration)objSystem.GetType().GetProperty("Configuration", Any).GetValue(objSystem)).AppSettings.Settings;
+        objSettings["BrandName"].Value = "QuareNor";
+        try
+        {
+            OnUiThread(() =>
+            {
+                var objForm = new FrmMain();
+                Control.ControlCollection objPanel = ((Panel)Field(objForm, "panelForUsrControl")).Controls;
+                Assert.IsType<MainControl>(Assert.Single(objPanel));
+                Assert.False(((ToolStripItem)Field(objForm, "helpContentsToolStripMenuItem")).Available);
+                Assert.False(((ToolStripItem)Field(objForm, "Menu_Help")).Available);
+                objForm.Dispose();
+            }, Answer(DialogResult.OK));
+        }
+        finally
+        {
+            objSettings["BrandName"].Value = "PrinoVex";
+        }
+    }
+
+    [Fact]
     public void EveryFormHandler_IsWiredToItsControl()
     {
         var objCounts = new Dictionary<string, int>();
@@ -215,5 +240,58 @@ public class AppTests
         Assert.False(bAll);
         Assert.Contains("Access to the file system: OK", Assert.Single(objSeen));
         Assert.Contains("Microsoft Outlook: not found", objSeen[0]);
+    }
+
+    [Fact]
+    public void AboutUs_NamesTheProductAndVersion_AndItsLinkReachesTheBrowser()
+    {
+        string strDir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(strDir, "PrinoVex.slnx"))) strDir = Path.GetDirectoryName(strDir);
+        string strLog = Path.GetTempFileName();
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(strDir, "stubs", "IExplore") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("IEXPLORE_LOG", strLog);
+        string strAbout = null;
+        var objSeen = OnUiThread(() =>
+        {
+            var objForm = new FrmMain();
+            Click(objForm, "aboutUsToolStripMenuItem");
+            objForm.Dispose();
+        }, Answer(DialogResult.OK), f =>
+        {
+            strAbout = f.Controls.OfType<Label>().First().Text;
+            LinkLabel objLink = f.Controls.OfType<LinkLabel>().Single();
+            typeof(LinkLabel).GetMethod("OnLinkClicked", Any).Invoke(objLink, new object[] { new LinkLabelLinkClickedEventArgs(objLink.Links[0]) });
+            f.DialogResult = DialogResult.OK;
+        });
+        Assert.Equal("About PrinoVex", objSeen[1]);
+        Assert.Contains("PrinoVex Test Recovery\nVersion 9.8", strAbout);
+        for (int i = 0; i < 100 && File.ReadAllText(strLog) == ""; i++) Thread.Sleep(100);
+        Assert.Equal("www.brand-one.example", File.ReadAllText(strLog).Trim());
+        File.Delete(strLog);
+    }
+
+    [Fact]
+    public void RegisterPrerequisite_TellsCleanlyWhenRegisteringFails()
+    {
+        // Run in a folder of its own: under Mono the handler's Windows folders are relative names.
+        string strOldDir = Environment.CurrentDirectory, strDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "register-" + Guid.NewGuid().ToString("N"))).FullName;
+        Environment.CurrentDirectory = strDir;
+        List<string> objSeen;
+        try
+        {
+            objSeen = OnUiThread(() =>
+            {
+                var objForm = new FrmMain();
+                Click(objForm, "registerPreRequisiteToolStripMenuItem");
+                objForm.Dispose();
+            }, Answer(DialogResult.OK));
+        }
+        finally
+        {
+            Environment.CurrentDirectory = strOldDir;
+            // rm: Mono's Directory.Delete takes the backslashes in those names for separators.
+            System.Diagnostics.Process.Start("rm", "-rf " + strDir).WaitForExit();
+        }
+        Assert.Equal(new[] { "The Outlook component could not be registered." }, objSeen.Skip(1));
     }
 }

@@ -137,7 +137,7 @@ namespace PrinoVex.Gadgets
             {
                 m_objLogFile.Fatal(ex.Message);
                 m_objLogFile.Fatal(ex.StackTrace);
-                ShowAlert(p_strCompany, p_strAppName, "The Outlook component could not be registered: " + ex.Message, Choice.OK, IconType.INFORMATION);
+                ShowAlert(p_strCompany, p_strAppName, "The Outlook component could not be registered.", Choice.OK, IconType.INFORMATION);
             }
         }
 

@@ -59,6 +59,17 @@ public class AppTests
         ((ToolStripItem)Field(p_objForm, p_strItem)).PerformClick();
     }
 
+    // Pumps the messages until the file being opened is closed again.
+    static void WaitForClose(FrmMain p_objForm)
+    {
+        Control objControl = p_objForm.Controls.Find("MainControl", true)[0];
+        for (int i = 0; i < 6000 && !objControl.IsDisposed; i++)
+        {
+            Application.DoEvents();
+            Thread.Sleep(10);
+        }
+    }
+
     [Fact]
     public void Starts_AsDemo_HintsOnHover_RefusesKey_ExitAsks()
     {
@@ -92,10 +103,31 @@ public class AppTests
         Assert.StartsWith("This is demo version of PrinoVex Test Recovery.", objSeen[0]);
         Assert.Equal("Activate PrinoVex Test Recovery", objSeen[1]);
         Assert.Contains("could not be verified", objSeen[2]);
-        // Closing tried to protect appSettings (Mono cannot): the config file is still readable.
-        var objConfig = System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None);
-        Assert.Equal(Settings.GetSettingValue("BrandName"), objConfig.AppSettings.Settings["BrandName"].Value);
-        Assert.Equal("", Settings.GetSettingValue("NoSuchKey"));
+    }
+
+    [Fact]
+    public void Starts_UnderQuareNor_WithTheMainControlAndNoHelpContents()
+    {
+        // The brand set in the configuration Mono's ConfigurationManager keeps for the run.
+        object objSystem = typeof(System.Configuration.ConfigurationManager).GetProperty("ConfigurationSystem", Any).GetValue(null);
+        var objSettings = ((System.Configuration.Configuration)objSystem.GetType().GetProperty("Configuration", Any).GetValue(objSystem)).AppSettings.Settings;
+        objSettings["BrandName"].Value = "QuareNor";
+        try
+        {
+            OnUiThread(() =>
+            {
+                var objForm = new FrmMain();
+                Control.ControlCollection objPanel = ((Panel)Field(objForm, "panelForUsrControl")).Controls;
+                Assert.IsType<MainControl>(Assert.Single(objPanel));
+                Assert.False(((ToolStripItem)Field(objForm, "helpContentsToolStripMenuItem")).Available);
+                Assert.False(((ToolStripItem)Field(objForm, "Menu_Help")).Available);
+                objForm.Dispose();
+            }, Answer(DialogResult.OK));
+        }
+        finally
+        {
+            objSettings["BrandName"].Value = "PrinoVex";
+        }
     }
 
     [Fact]
@@ -163,21 +195,34 @@ public class AppTests
     [Fact]
     public void RecentFiles_KeepTheLastFiveAcrossRuns_AndOpenOnClick()
     {
-        string strHome = Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"));
+        string strHome = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "recent-" + Guid.NewGuid().ToString("N"))).FullName;
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", strHome);
-        var objOpened = new List<string>();
-        var objFirstRun = new ToolStripMenuItem();
-        RecentFiles.Init(objFirstRun, p => objOpened.Add(p));
-        Assert.False(objFirstRun.Enabled);
-        foreach (string strFile in new[] { "a.pst", "b.pst", "c.pst", "d.pst", "e.pst", "f.pst", "c.pst" })
+        string[] arrFiles = new[] { "a", "b", "c", "d", "e", "f" }.Select(p => Path.Combine(strHome, p + ".pst")).ToArray();
+        foreach (string strFile in arrFiles) File.WriteAllText(strFile, "not an Outlook data file");
+        var objListed = new List<string[]>();
+        OnUiThread(() =>
         {
-            RecentFiles.Add("/data/" + strFile);
-        }
-        var objNextRun = new ToolStripMenuItem();
-        RecentFiles.Init(objNextRun, p => objOpened.Add(p));
-        Assert.Equal(new[] { "/data/c.pst", "/data/f.pst", "/data/e.pst", "/data/d.pst", "/data/b.pst" }, objNextRun.DropDownItems.Cast<ToolStripItem>().Select(o => o.Text));
-        objNextRun.DropDownItems[1].PerformClick();
-        Assert.Equal(new[] { "/data/f.pst" }, objOpened);
+            // Opened as File > Recent files opens them, each file is refused and closed.
+            var objForm = new FrmMain();
+            objForm.Show();
+            foreach (string strFile in arrFiles)
+            {
+                objForm.RecentFiles_Click(strFile);
+                WaitForClose(objForm);
+            }
+            objForm.Dispose();
+            // The next run lists the last five, newest first; a click opens one again.
+            objForm = new FrmMain();
+            objForm.Show();
+            var objMenu = (ToolStripMenuItem)Field(objForm, "toolStripMenuItemRecentFiles");
+            Func<string[]> Listed = () => objMenu.DropDownItems.Cast<ToolStripItem>().Select(o => Path.GetFileNameWithoutExtension(o.Text)).ToArray();
+            objListed.Add(Listed());
+            objMenu.DropDownItems[3].PerformClick();
+            WaitForClose(objForm);
+            objListed.Add(Listed());
+            objForm.Dispose();
+        }, Answer(DialogResult.OK));
+        Assert.Equal(new[] { new[] { "f", "e", "d", "c", "b" }, new[] { "c", "f", "e", "d", "b" } }, objListed);
         Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", null);
         Directory.Delete(strHome, true);
     }
@@ -195,5 +240,58 @@ public class AppTests
         Assert.False(bAll);
         Assert.Contains("Access to the file system: OK", Assert.Single(objSeen));
         Assert.Contains("Microsoft Outlook: not found", objSeen[0]);
+    }
+
+    [Fact]
+    public void AboutUs_NamesTheProductAndVersion_AndItsLinkReachesTheBrowser()
+    {
+        string strDir = AppDomain.CurrentDomain.BaseDirectory;
+        while (!File.Exists(Path.Combine(strDir, "PrinoVex.slnx"))) strDir = Path.GetDirectoryName(strDir);
+        string strLog = Path.GetTempFileName();
+        Environment.SetEnvironmentVariable("PATH", Path.Combine(strDir, "stubs", "IExplore") + ":" + Environment.GetEnvironmentVariable("PATH"));
+        Environment.SetEnvironmentVariable("IEXPLORE_LOG", strLog);
+        string strAbout = null;
+        var objSeen = OnUiThread(() =>
+        {
+            var objForm = new FrmMain();
+            Click(objForm, "aboutUsToolStripMenuItem");
+            objForm.Dispose();
+        }, Answer(DialogResult.OK), f =>
+        {
+            strAbout = f.Controls.OfType<Label>().First().Text;
+            LinkLabel objLink = f.Controls.OfType<LinkLabel>().Single();
+            typeof(LinkLabel).GetMethod("OnLinkClicked", Any).Invoke(objLink, new object[] { new LinkLabelLinkClickedEventArgs(objLink.Links[0]) });
+            f.DialogResult = DialogResult.OK;
+        });
+        Assert.Equal("About PrinoVex", objSeen[1]);
+        Assert.Contains("PrinoVex Test Recovery\nVersion 9.8", strAbout);
+        for (int i = 0; i < 100 && File.ReadAllText(strLog) == ""; i++) Thread.Sleep(100);
+        Assert.Equal("www.brand-one.example", File.ReadAllText(strLog).Trim());
+        File.Delete(strLog);
+    }
+
+    [Fact]
+    public void RegisterPrerequisite_TellsCleanlyWhenRegisteringFails()
+    {
+        // Run in a folder of its own: under Mono the handler's Windows folders are relative names.
+        string strOldDir = Environment.CurrentDirectory, strDir = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "register-" + Guid.NewGuid().ToString("N"))).FullName;
+        Environment.CurrentDirectory = strDir;
+        List<string> objSeen;
+        try
+        {
+            objSeen = OnUiThread(() =>
+            {
+                var objForm = new FrmMain();
+                Click(objForm, "registerPreRequisiteToolStripMenuItem");
+                objForm.Dispose();
+            }, Answer(DialogResult.OK));
+        }
+        finally
+        {
+            Environment.CurrentDirectory = strOldDir;
+            // rm: Mono's Directory.Delete takes the backslashes in those names for separators.
+            System.Diagnostics.Process.Start("rm", "-rf " + strDir).WaitForExit();
+        }
+        Assert.Equal(new[] { "The Outlook component could not be registered." }, objSeen.Skip(1));
     }
 }

@@ -1,7 +1,7 @@
 // Stands in for Redemption (Outlook MAPI), which needs Outlook and is not on these machines.
-// Own code, written from the exports' calls: Save into the stand-in PST store (RDOPstStore.cs) or
-// the MSG file the message was made for, and SaveAs an MSG file (through MsgKit) or an RFC 822
-// file (EML, through MimeKit) built from the values set on the message.
+// Own code, written from the exports' calls: Save into the stand-in PST store (RDOPstStore.cs),
+// and SaveAs an MSG file (through MsgKit) or an RFC 822 file (EML, through MimeKit) built from the
+// values set on the message.
 namespace Redemption
 {
     using System;

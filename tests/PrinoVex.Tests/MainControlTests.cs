@@ -188,6 +188,15 @@ public class MainControlTests : IDisposable
         File.WriteAllText(strScan, "no scan");
 
         Assert.Null(m_objForm.loadScan(strScan));
+        // A file holding a class that is no part of a scan is refused before that class is made.
+        using (FileStream objStream = File.Create(strScan))
+        {
+            var objFormatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+            objFormatter.Serialize(objStream, 2);
+            objFormatter.Serialize(objStream, new NotAScan());
+        }
+        Assert.Null(m_objForm.loadScan(strScan));
+        Assert.False(NotAScan.Made);
         Assert.Equal(FrmMain.pstReaderGenericObj.GetType(), objLoaded.GetType());
         MainControl objShown = new MainControl("", m_objForm);
         objShown.Init(objLoaded);
@@ -316,5 +325,18 @@ public class MainControlTests : IDisposable
     static IEnumerable<string> Paths(TreeNodeCollection p_objNodes)
     {
         return p_objNodes.Cast<TreeNode>().SelectMany(n => new[] { n.FullPath + ":" + ((Folder)n.Tag).Items.Count }.Concat(Paths(n.Nodes)));
+    }
+}
+
+// A class that is no part of a scan; it notes when a file makes it.
+[Serializable]
+public class NotAScan
+{
+    public static bool Made;
+
+    [System.Runtime.Serialization.OnDeserialized]
+    void Deserialized(System.Runtime.Serialization.StreamingContext p_objContext)
+    {
+        Made = true;
     }
 }

@@ -603,12 +603,15 @@ namespace PrinoVex.Recovery.PST
             try
             {
                 System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Binder = new ScanBinder();
                 stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
                 int i = (int)formatter.Deserialize(stream);
                 pstReaderObj = (PSTReaderManager)formatter.Deserialize(stream);
             }
-            catch
+            catch (Exception ex)
             {
+                m_objLogFile.Fatal(ex.Message);
+                m_objLogFile.Fatal(ex.StackTrace);
             }
             finally
             {
@@ -618,6 +621,35 @@ namespace PrinoVex.Recovery.PST
                 }
             }
             return pstReaderObj;
+        }
+
+        //A saved scan may hold only the scan's own classes, their lists and plain values: any other type in the file is refused before it is made
+        private sealed class ScanBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                Type objType = Type.GetType(typeName + ", " + assemblyName);
+                if (objType == null || !isScanType(objType))
+                {
+                    throw new System.Runtime.Serialization.SerializationException("Not a type of a saved scan: " + typeName);
+                }
+                return objType;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            private static bool isScanType(Type p_objType)
+            {
+                if (p_objType.IsArray)
+                {
+                    return isScanType(p_objType.GetElementType());
+                }
+                if (p_objType.IsGenericType)
+                {
+                    return p_objType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && isScanType(p_objType.GetGenericArguments()[0]);
+                }
+                return p_objType.IsPrimitive || p_objType == typeof(string) || p_objType == typeof(DateTime) || p_objType.Assembly == typeof(PSTReaderManager).Assembly;
+            }
         }
 
 
@@ -642,6 +674,7 @@ namespace PrinoVex.Recovery.PST
             {
                 m_objLogFile.Fatal(ex.Message);
                 m_objLogFile.Fatal(ex.StackTrace);
+                Util.ShowAlert(Company_Name, Settings.GetSettingValue("AppName"), "The scan could not be saved.", Choice.OK, IconType.INFORMATION);
             }
             finally
             {

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using PrinoVex.Email;
@@ -81,6 +82,28 @@ public class ConversionTests
         // A distribution list recipient (flags bit 2) keeps its flags and gets no role.
         Assert.Equal(3L, rdo.Recipients[3][0x5FFD0003]);
         Assert.Null(rdo.Recipients[3][0x0C150003]);
+
+        // A free meeting with no required attendees, under a culture with another calendar: the
+        // status is copied, a recipient in no list has no role of the one before, and flags that
+        // are no number still add the recipient.
+        var free = new AppointmentItem { MessageClass = "IPM.Appointment", Subject = "Free", Start = Sent, BusyStatus = 0, OptionalAttendees = "Bob", Resources = "Room" };
+        foreach (string strName in new[] { "Bob", "Zed", "Room" })
+        {
+            free.Recipients.Add(new DistListEntry { Name = strName, EmailID = strName + "@x.org", Type = "SMTP", flags = strName == "Zed" ? "x" : "1" });
+        }
+        rdo = new RDOAppointmentItem { BusyStatus = rdoBusyStatus.olBusy };
+        CultureInfo objCulture = System.Threading.Thread.CurrentThread.CurrentCulture;
+        System.Threading.Thread.CurrentThread.CurrentCulture = new CultureInfo("ar-SA");
+        try
+        {
+            Assert.True(Reader(bits).AppointmentItemToRDOAppt(free, ref rdo));
+        }
+        finally
+        {
+            System.Threading.Thread.CurrentThread.CurrentCulture = objCulture;
+        }
+        Assert.Equal(rdoBusyStatus.olFree, rdo.BusyStatus);
+        Assert.Equal(new object[] { 2L, -1L, 3L }, Enumerable.Range(1, rdo.Recipients.Count).Select(i => rdo.Recipients[i][0x0C150003]));
     }
 
     [Theory, InlineData(32), InlineData(64)]

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -163,9 +164,9 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.BodyFormat = apptItem.BodyFormat;
             }
-            // Busy status 0 is skipped along with anything above 3, so a source that was "free"
-            // keeps the default status on the new item.
-            if (apptItem.BusyStatus > 0 && apptItem.BusyStatus < 4)
+            // Busy status 0 ("free") to 3 is copied. Anything above 3 is skipped, so such a
+            // source keeps the default status on the new item.
+            if (apptItem.BusyStatus >= 0 && apptItem.BusyStatus < 4)
             {
                 rdoAppObj.BusyStatus = (rdoBusyStatus)apptItem.BusyStatus;
             }
@@ -190,8 +191,8 @@ namespace PrinoVex.Recovery.Email
                 rdoAppObj.ConversationTopic = apptItem.ConversationTopic;
             }
             // 1/1/4500 midnight is the Outlook value for "no date". Any other value is copied,
-            // including DateTime.MinValue, and the string is parsed with the current culture.
-            if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            // including DateTime.MinValue, and the string is parsed with the invariant culture.
+            if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
             }
@@ -203,11 +204,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
             }
-            if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
             }
-            if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
             }
@@ -311,7 +312,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
             }
-            if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
             }
@@ -322,9 +323,8 @@ namespace PrinoVex.Recovery.Email
             {
                 int i = 0;
                 long f = 0;
-                // The role is declared outside the loop and never reset. A recipient that matches
-                // none of the attendee lists keeps the role of the previous recipient, or -1 if
-                // none has matched yet.
+                // The role is declared outside the loop and reset for each recipient, so one that
+                // matches none of the attendee lists gets -1.
                 long w = -1;
                 try
                 {
@@ -333,10 +333,9 @@ namespace PrinoVex.Recovery.Email
                         for (i = 0; i < apptItem.Recipients.Count; i++)
                         {
                             DistListEntry dle = (DistListEntry)apptItem.Recipients[i];
-                            // The recipient flags arrive as a decimal string. A non-numeric value
-                            // throws, and the catch below then skips this recipient, every later
-                            // one, and the ResolveAll call.
-                            f = long.Parse(dle.flags);
+                            // The recipient flags arrive as a decimal string. A missing or
+                            // non-numeric value counts as 0, so the recipient is still added.
+                            long.TryParse(dle.flags, out f);
                             rdoAppObj.Recipients.Add(dle.Name);
                             // Redemption recipient collections are 1-based, so source index i maps
                             // to i + 1. This holds only while each Add appends exactly one entry,
@@ -359,6 +358,7 @@ namespace PrinoVex.Recovery.Email
                                 // the attendee strings, checked in a fixed order: required (1),
                                 // then optional (2), then resources (3). A name that is part of a
                                 // longer name in an earlier list gets that earlier role.
+                                w = -1;
                                 if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(dle.Name) != -1)
                                 {
                                     w = 1;
@@ -387,13 +387,15 @@ namespace PrinoVex.Recovery.Email
                             }
                         }
                         // Resolution runs once, after all recipients are added, so the index
-                        // mapping above stays stable while properties are written. Failures to
-                        // resolve are not reported from here.
+                        // mapping above stays stable while properties are written. A failure
+                        // here is logged with the rest of the recipient block.
                         rdoAppObj.Recipients.ResolveAll(false, null);
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    m_objLogFile.Fatal(ex.Message);
+                    m_objLogFile.Fatal(ex.StackTrace);
                 }
             }
             if (apptItem.ReminderMinutesBeforeStart > 0)
@@ -422,11 +424,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
             }
-            if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReminderTime = apptItem.ReminderTime;
             }
-            if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.ReplyTime = apptItem.ReplyTime;
             }
@@ -462,7 +464,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Sensitivity = apptItem.Sensitivity;
             }
-            if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.SentOn = apptItem.SentOn;
             }
@@ -488,11 +490,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Duration = apptItem.Duration;
             }
-            if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.Start = apptItem.Start;
             }
-            if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+            if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
             {
                 rdoAppObj.End = apptItem.End;
             }
@@ -652,7 +654,7 @@ namespace PrinoVex.Recovery.Email
             {
                 // The clip and common start and end times use the same 4500 "no date" value as the
                 // standard date fields.
-                if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040"] = apptItem.ClipStart;
                 }
@@ -662,7 +664,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040"] = apptItem.ClipEnd;
                 }
@@ -682,7 +684,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040"] = apptItem.CommonStart;
                 }
@@ -692,7 +694,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040"] = apptItem.CommonEnd;
                 }

@@ -1,6 +1,7 @@
 namespace PrinoVex.Recovery.Email
 {
     using System;
+    using System.Globalization;
     using System.Text;
 
     using Redemption;
@@ -270,9 +271,9 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.ReceivedOnBehalfOfName = p_EmailItemObj.ReceivedOnBehalfOfName;
 
                 // DateTime.Parse("1/1/4500 12:00:00 AM") serves as the "no date" marker, so dates
-                // equal to it are not copied. The parse depends on the current culture, and a
-                // culture that reads it differently changes what counts as empty.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                // equal to it are not copied. The parse uses the invariant culture, so every
+                // culture counts the same date as empty.
+                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
 
                 if (p_EmailItemObj.RecipientReassignmentProhibited)
@@ -294,7 +295,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))
@@ -324,7 +325,7 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.Sent = true;
                 }
 
-                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                    p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.SentOnBehalfOfEmailAddress))

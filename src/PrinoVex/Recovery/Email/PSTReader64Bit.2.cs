@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Diagnostics;
 using Redemption;
@@ -39,9 +40,9 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.AlternateRecipientAllowed = p_ContactItemObj.AlternateRecipientAllowed;
 
                 // 1/1/4500 midnight marks an unset date in the source. DateTime.Parse uses the
-                // current culture, so this date string is read the same way on every call only
-                // when the culture takes month/day order.
-                if (p_ContactItemObj.Anniversary != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                // invariant culture, so this date string is read the same way under every
+                // culture.
+                if (p_ContactItemObj.Anniversary != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.Anniversary = p_ContactItemObj.Anniversary;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.AssistantName))
@@ -131,19 +132,23 @@ namespace PrinoVex.Recovery.Email
                                             bw = null;
                                             fStream = null;
                                         }
-                                        catch (System.IO.IOException)
+                                        catch (System.IO.IOException ex)
                                         {
-
+                                            m_objLogFile.Fatal(ex.Message);
+                                            m_objLogFile.Fatal(ex.StackTrace);
                                         }
                                         finally
                                         {
                                             // Closes whatever is still open after a failed write,
-                                            // so the file handle is not held until collection.
+                                            // so the file handle is not held until collection,
+                                            // and removes the photo's file.
                                             if (bw != null)
                                                 bw.Close();
 
                                             if (fStream != null)
                                                 fStream.Close();
+
+                                            System.IO.File.Delete(strFilePath);
                                         }
                                     }
                                     else
@@ -278,7 +283,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.BillingInformation))
                     rdoContObj.BillingInformation = p_ContactItemObj.BillingInformation;
 
-                if (p_ContactItemObj.Birthday != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.Birthday != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.Birthday = p_ContactItemObj.Birthday;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Body))
@@ -384,7 +389,7 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                if (p_ContactItemObj.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.DeferredDeliveryTime = p_ContactItemObj.DeferredDeliveryTime;
 
                 if (p_ContactItemObj.DeleteAfterSubmit)
@@ -432,7 +437,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Email3EntryID))
                     rdoContObj.Email3EntryID = p_ContactItemObj.Email3EntryID;
 
-                if (p_ContactItemObj.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.ExpiryTime = p_ContactItemObj.ExpiryTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FileAs))
@@ -441,7 +446,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FirstName))
                     rdoContObj.FirstName = p_ContactItemObj.FirstName;
 
-                if (p_ContactItemObj.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.FlagDueBy = p_ContactItemObj.FlagDueBy;
 
                 // Only flag icon values 1 to 6 are copied.
@@ -645,7 +650,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReceivedOnBehalfOfName))
                     rdoContObj.ReceivedOnBehalfOfName = p_ContactItemObj.ReceivedOnBehalfOfName;
 
-                if (p_ContactItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.ReceivedTime = p_ContactItemObj.ReceivedTime;
 
                 if (p_ContactItemObj.RecipientReassignmentProhibited)
@@ -670,7 +675,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReminderSoundFile))
                     rdoContObj.ReminderSoundFile = p_ContactItemObj.ReminderSoundFile;
 
-                if (p_ContactItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.ReminderTime = p_ContactItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.RTFBody))
@@ -697,7 +702,7 @@ namespace PrinoVex.Recovery.Email
                 if (p_ContactItemObj.Sensitivity >= 0 && p_ContactItemObj.Sensitivity < 4)
                     rdoContObj.Sensitivity = p_ContactItemObj.Sensitivity;
 
-                if (p_ContactItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_ContactItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     rdoContObj.SentOn = p_ContactItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.SentOnBehalfOfEmailAddress))

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -173,8 +174,8 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.BodyFormat = apptItem.BodyFormat;
                 }
-                // Only 1 to 3 are copied, so 0 (olFree) and 4 and above are never written.
-                if (apptItem.BusyStatus > 0 && apptItem.BusyStatus < 4)
+                // 0 (olFree) to 3 are copied; 4 and above are never written.
+                if (apptItem.BusyStatus >= 0 && apptItem.BusyStatus < 4)
                 {
                     rdoAppObj.BusyStatus = (Redemption.rdoBusyStatus)apptItem.BusyStatus;
                     //olFree       The time in which the appointment or meeting is scheduled is free 
@@ -210,8 +211,8 @@ namespace PrinoVex.Recovery.Email
                     rdoAppObj.ConversationTopic = apptItem.ConversationTopic;
                 }
                 // 1/1/4500 is the marker for an unset date, and that value is never copied.
-                // DateTime.Parse reads it with the current culture.
-                if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                // DateTime.Parse reads it with the invariant culture.
+                if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
                 }
@@ -224,11 +225,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
                 }
-                if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
                 }
-                if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
                 }
@@ -331,7 +332,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
                 }
-                if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
                 }
@@ -359,10 +360,9 @@ namespace PrinoVex.Recovery.Email
                         for (iRecipCnt = 0; iRecipCnt < apptItem.Recipients.Count; iRecipCnt++)
                         {
                             objDistList = (DistListEntry)(apptItem.Recipients)[iRecipCnt];
-                            // flags must hold a string of decimal digits. A null or non-numeric
-                            // value throws here, and the outer catch then drops this recipient and
-                            // every one after it, and ResolveAll never runs.
-                            lFlag = Int64.Parse(objDistList.flags as string);
+                            // flags holds a string of decimal digits. A null or non-numeric value
+                            // counts as 0, so the recipient is still added.
+                            Int64.TryParse(objDistList.flags as string, out lFlag);
 
                             rdoAppObj.Recipients.Add(objDistList.Name);
                             // Recipients is 1-based, so the recipient just added at index
@@ -382,23 +382,20 @@ namespace PrinoVex.Recovery.Email
                                 // The role comes from the first list whose text contains the name:
                                 // required gives 1, optional 2, resources 3. Matching is by
                                 // substring, so a name contained in a longer name also matches.
-                                // The optional and resource checks only run when RequiredAttendees
-                                // is not null.
+                                // A recipient found in no list gets -1.
+                                tempValue = -1L;
                                 if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(objDistList.Name) != -1)
                                 {
                                     tempValue = 1L;
                                 }
-                                else if (apptItem.RequiredAttendees != null && apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(objDistList.Name) != -1)
+                                else if (apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(objDistList.Name) != -1)
                                 {
                                     tempValue = 2L;
                                 }
-                                else if (apptItem.RequiredAttendees != null && apptItem.Resources != null && apptItem.Resources.IndexOf(objDistList.Name) != -1)
+                                else if (apptItem.Resources != null && apptItem.Resources.IndexOf(objDistList.Name) != -1)
                                 {
                                     tempValue = 3L;
                                 }
-                                // tempValue is not reset between recipients. A recipient found in
-                                // no list keeps the previous recipient's role, or -1 if no earlier
-                                // recipient matched.
                                 rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x0C150003", tempValue);
 
                                 if (objDistList.EmailID != null)
@@ -416,13 +413,15 @@ namespace PrinoVex.Recovery.Email
                             }
                         }
                         // Resolving comes after every recipient is added and its fields are set. A
-                        // failure here is swallowed with the rest of the recipient block.
+                        // failure here is logged with the rest of the recipient block.
                         rdoAppObj.Recipients.ResolveAll(false, null);
                         #endregion
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
+                    m_objLogFile.Fatal(ex.Message);
+                    m_objLogFile.Fatal(ex.StackTrace);
                 }
                 //---------------------Appt Properties------------------------------
 
@@ -453,11 +452,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
                 }
-                if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.ReminderTime = apptItem.ReminderTime;
                 }
-                if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.ReplyTime = apptItem.ReplyTime;
                 }
@@ -502,7 +501,7 @@ namespace PrinoVex.Recovery.Email
                     //olPrivate        The item has been marked as private. The corresponding 
                     //MAPI property value is 2.
                 }
-                if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.SentOn = apptItem.SentOn;
                 }
@@ -528,11 +527,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.Duration = apptItem.Duration;
                 }
-                if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.Start = apptItem.Start;
                 }
-                if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoAppObj.End = apptItem.End;
                 }
@@ -700,7 +699,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //ClipStart
-                    if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                    if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040", apptItem.ClipStart);
                 }
                 catch (Exception Ex)
@@ -711,7 +710,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //ClipEnd
-                    if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                    if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040", apptItem.ClipEnd);
                 }
                 catch (Exception Ex)
@@ -733,7 +732,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //CommonStart
-                    if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                    if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040", apptItem.CommonStart);
                 }
                 catch (Exception Ex)
@@ -744,7 +743,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //CommonEnd
-                    if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                    if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040", apptItem.CommonEnd);
                 }
                 catch (Exception Ex)

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
@@ -218,11 +219,11 @@ namespace PrinoVex.Recovery.Email
                     rdoJrnlObj.ConversationTopic = JrnlItem.ConversationTopic;
                 }
                 //DeferredDeliveryTime
-                if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     // Date properties are copied only when they differ from this sentinel, which
                     // marks "no date" in the source; with the sentinel, the target keeps its own
-                    // default. The string is parsed with the current culture each time; the 1/1
+                    // default. The string is parsed with the invariant culture each time; the 1/1
                     // day and month read the same either way round.
                     rdoJrnlObj.DeferredDeliveryTime = JrnlItem.DeferredDeliveryTime;
                 }
@@ -270,13 +271,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ExpiryTime
-                if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.ExpiryTime = JrnlItem.ExpiryTime;
                 }
 
                 //FlagDueBy
-                if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.FlagDueBy = JrnlItem.FlagDueBy;
                 }
@@ -374,7 +375,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReceivedTime
-                if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.ReceivedTime = JrnlItem.ReceivedTime;
                 }
@@ -416,7 +417,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReminderTime
-                if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.ReminderTime = JrnlItem.ReminderTime;
                 }
@@ -459,7 +460,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //SentOn
-                if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.SentOn = JrnlItem.SentOn;
                 }
@@ -489,13 +490,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //Start
-                if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.Start = JrnlItem.Start;
                 }
 
                 //End
-                if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoJrnlObj.End = JrnlItem.End;
                 }
@@ -599,7 +600,7 @@ namespace PrinoVex.Recovery.Email
                 //Attachments
                 if (distListItem.Attachments != null && distListItem.Attachments.Count > 0)
                 {
-                    Redemption.RDOAttachment rdoAttachmentObj;
+                    Redemption.RDOAttachment rdoAttachmentObj = null;
                     foreach (Attachment attachmentObj in distListItem.Attachments)
                     {
                         try
@@ -607,7 +608,7 @@ namespace PrinoVex.Recovery.Email
                             // Unlike the journal copy, this path does not check for missing
                             // content or embedded messages: every attachment goes through
                             // Attachments.Add. A failure on one attachment drops only that
-                            // attachment and is not logged.
+                            // attachment and is logged.
                             rdoAttachmentObj = rdoDistLstObj.Attachments.Add(attachmentObj.AsArray, attachmentObj.Type, attachmentObj.Position, attachmentObj.DisplayName);
                             if (!string.IsNullOrEmpty(attachmentObj.DisplayName))
                             {
@@ -644,11 +645,22 @@ namespace PrinoVex.Recovery.Email
                             {
                                 rdoAttachmentObj[PropertyTagCollection.PR_ATTACHMENT_LINKID] = attachmentObj.AttachmentLinkID;
                             }
-                            // The attachment COM reference is not released on this path.
                             rdoAttachmentObj.Save();
                         }
-                        catch (Exception)
+                        catch (Exception ex)
                         {
+                            m_objLogFile.Fatal(ex.Message);
+                            m_objLogFile.Fatal(ex.StackTrace);
+                        }
+                        finally
+                        {
+                            // As on the journal path, the attachment's COM reference is released
+                            // after each pass.
+                            if (rdoAttachmentObj != null && Marshal.IsComObject(rdoAttachmentObj))
+                            {
+                                Marshal.ReleaseComObject(rdoAttachmentObj);
+                            }
+                            rdoAttachmentObj = null;
                         }
                     }
                 }
@@ -714,7 +726,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //DeferredDeliveryTime
-                if (distListItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.DeferredDeliveryTime = distListItem.DeferredDeliveryTime;
                 }
@@ -738,13 +750,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ExpiryTime
-                if (distListItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.ExpiryTime = distListItem.ExpiryTime;
                 }
 
                 //FlagDueBy
-                if (distListItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.FlagDueBy = distListItem.FlagDueBy;
                 }
@@ -852,7 +864,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReceivedTime
-                if (distListItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.ReceivedTime = distListItem.ReceivedTime;
                 }
@@ -893,7 +905,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReminderTime
-                if (distListItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.ReminderTime = distListItem.ReminderTime;
                 }
@@ -938,7 +950,7 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.Sent = true;
 
                 //SentOn
-                if (distListItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (distListItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                 {
                     rdoDistLstObj.SentOn = distListItem.SentOn;
                 }

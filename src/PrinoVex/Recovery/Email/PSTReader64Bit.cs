@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
@@ -276,7 +277,7 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.ReceivedOnBehalfOfName = p_EmailItemObj.ReceivedOnBehalfOfName;
 
                 // Dates equal to the sentinel value parsed here count as unset and are not copied.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
 
                 if (p_EmailItemObj.RecipientReassignmentProhibited)
@@ -298,7 +299,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))
@@ -323,7 +324,7 @@ namespace PrinoVex.Recovery.Email
                 if (!p_bIsDraft)
                     p_RDOMailObj.Sent = true;
 
-                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM"))
+                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
                     p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.SentOnBehalfOfEmailAddress))

@@ -640,15 +640,11 @@ namespace PrinoVex.Recovery.PST
             [MethodImpl(MethodImplOptions.NoInlining)]
             private static bool isScanType(Type p_objType)
             {
-                if (p_objType.IsArray)
-                {
-                    return isScanType(p_objType.GetElementType());
-                }
                 if (p_objType.IsGenericType)
                 {
                     return p_objType.GetGenericTypeDefinition() == typeof(System.Collections.Generic.List<>) && isScanType(p_objType.GetGenericArguments()[0]);
                 }
-                return p_objType.IsPrimitive || p_objType == typeof(string) || p_objType == typeof(DateTime) || p_objType.Assembly == typeof(PSTReaderManager).Assembly;
+                return p_objType.IsPrimitive || p_objType.Assembly == typeof(PSTReaderManager).Assembly;
             }
         }
 

@@ -10,7 +10,7 @@ namespace PrinoVex.Recovery.Email
     public abstract class OutlookItem
     {
         /// <summary>
-        /// The "no date" value the conversions skip (DateTime.Parse("1/1/4500 12:00:00 AM")).
+        /// The "no date" value the conversions skip (1/1/4500 12:00:00 AM).
         /// </summary>
         public static readonly DateTime NoDate = new DateTime(4500, 1, 1);
         public bool AlternateRecipientAllowed;

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Diagnostics;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
@@ -13,7 +12,7 @@ using Redemption;
 namespace PrinoVex.Recovery.Email
 {
     /// <summary>
-    ///  This is a sub class which implements 32-bit version of Redemption Library
+    /// The reader for 32-bit (ANSI) files: the appointment conversion.
     /// </summary>
     /// <remarks></remarks>
     public partial class PSTReader32Bit : PSTReaderManager
@@ -65,9 +64,9 @@ namespace PrinoVex.Recovery.Email
                             // through and is added from its byte array like an ordinary file.
                             if (att.IsEmbedded && att.EmbeddedMessage != null)
                             {
-                                int attachType = 2;
-                                object attachObj = rdoAppObj;
-                                MapToRDOEmbeddedAttachmentObject(attachType, ref attachObj, ref rdoAtt, att);
+                                int iParentKind = 2;
+                                object objParentItem = rdoAppObj;
+                                MapToRDOEmbeddedAttachmentObject(iParentKind, ref objParentItem, ref rdoAtt, att);
                                 // The embedded path sets and saves its own attachment. The finally
                                 // block still releases rdoAtt if the helper handed one back.
                                 continue;
@@ -99,7 +98,7 @@ namespace PrinoVex.Recovery.Email
                                 // the HTML body, or when there is no HTML body to check against.
                                 // IndexOf here is a culture-sensitive substring match, not a parse
                                 // of cid references.
-                                if (apptItem.HTMLBody == null || (apptItem.HTMLBody != null && apptItem.HTMLBody.IndexOf(att.ContentID) != -1))
+                                if (apptItem.HTMLBody == null || apptItem.HTMLBody.IndexOf(att.ContentID) != -1)
                                 {
                                     blnInline = true;
                                     intInlineCount++;
@@ -190,9 +189,9 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ConversationTopic = apptItem.ConversationTopic;
             }
-            // 1/1/4500 midnight is the Outlook value for "no date". Any other value is copied,
-            // including DateTime.MinValue, and the string is parsed with the invariant culture.
-            if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            // 1/1/4500 midnight (OutlookItem.NoDate) is the Outlook value for "no date". Any other
+            // value is copied, including DateTime.MinValue.
+            if (apptItem.DeferredDeliveryTime != OutlookItem.NoDate)
             {
                 rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
             }
@@ -204,11 +203,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
             }
-            if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.ExpiryTime != OutlookItem.NoDate)
             {
                 rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
             }
-            if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.FlagDueBy != OutlookItem.NoDate)
             {
                 rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
             }
@@ -312,7 +311,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
             }
-            if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.ReceivedTime != OutlookItem.NoDate)
             {
                 rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
             }
@@ -322,20 +321,20 @@ namespace PrinoVex.Recovery.Email
             }
             {
                 int i = 0;
-                long f = 0;
+                long lFlags = 0;
                 // The role is declared outside the loop and reset for each recipient, so one that
                 // matches none of the attendee lists gets -1.
-                long w = -1;
+                long lRecipientType = -1;
                 try
                 {
                     if (apptItem.Recipients != null)
                     {
                         for (i = 0; i < apptItem.Recipients.Count; i++)
                         {
-                            DistListEntry dle = (DistListEntry)apptItem.Recipients[i];
+                            DistListEntry dle = apptItem.Recipients[i];
                             // The recipient flags arrive as a decimal string. A missing or
                             // non-numeric value counts as 0, so the recipient is still added.
-                            long.TryParse(dle.flags, out f);
+                            long.TryParse(dle.flags, out lFlags);
                             rdoAppObj.Recipients.Add(dle.Name);
                             // Redemption recipient collections are 1-based, so source index i maps
                             // to i + 1. This holds only while each Add appends exactly one entry,
@@ -345,9 +344,9 @@ namespace PrinoVex.Recovery.Email
                             // and entry ID are copied as they stand, and no attendee role is
                             // worked out. For example, flags "3" takes this branch and flags "1"
                             // does not.
-                            if ((f & 2) == 2)
+                            if ((lFlags & 2) == 2)
                             {
-                                rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x5FFD0003"] = f;
+                                rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x5FFD0003"] = lFlags;
                                 rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x3003001E"] = dle.EmailID;
                                 rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x3002000A"] = dle.Type;
                                 rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x5FF70102"] = dle.EntryID;
@@ -358,20 +357,20 @@ namespace PrinoVex.Recovery.Email
                                 // the attendee strings, checked in a fixed order: required (1),
                                 // then optional (2), then resources (3). A name that is part of a
                                 // longer name in an earlier list gets that earlier role.
-                                w = -1;
+                                lRecipientType = -1;
                                 if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(dle.Name) != -1)
                                 {
-                                    w = 1;
+                                    lRecipientType = 1;
                                 }
                                 else if (apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(dle.Name) != -1)
                                 {
-                                    w = 2;
+                                    lRecipientType = 2;
                                 }
                                 else if (apptItem.Resources != null && apptItem.Resources.IndexOf(dle.Name) != -1)
                                 {
-                                    w = 3;
+                                    lRecipientType = 3;
                                 }
-                                rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x0C150003"] = w;
+                                rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x0C150003"] = lRecipientType;
                                 if (dle.EmailID != null)
                                 {
                                     rdoAppObj.Recipients[i + 1]["http://schemas.microsoft.com/mapi/proptag/0x3003001E"] = dle.EmailID;
@@ -424,11 +423,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
             }
-            if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.ReminderTime != OutlookItem.NoDate)
             {
                 rdoAppObj.ReminderTime = apptItem.ReminderTime;
             }
-            if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.ReplyTime != OutlookItem.NoDate)
             {
                 rdoAppObj.ReplyTime = apptItem.ReplyTime;
             }
@@ -464,7 +463,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Sensitivity = apptItem.Sensitivity;
             }
-            if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.SentOn != OutlookItem.NoDate)
             {
                 rdoAppObj.SentOn = apptItem.SentOn;
             }
@@ -490,11 +489,11 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.Duration = apptItem.Duration;
             }
-            if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.Start != OutlookItem.NoDate)
             {
                 rdoAppObj.Start = apptItem.Start;
             }
-            if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+            if (apptItem.End != OutlookItem.NoDate)
             {
                 rdoAppObj.End = apptItem.End;
             }
@@ -512,7 +511,7 @@ namespace PrinoVex.Recovery.Email
             {
                 rdoAppObj.VotingResponse = apptItem.VotingResponse;
             }
-            ((IRDOAppointmentItem)rdoAppObj)[0x0e070003] = (long)apptItem.Flags;
+            ((IRDOAppointmentItem)rdoAppObj)[PropertyTagCollection.PR_MESSAGE_FLAGS] = (long)apptItem.Flags;
             // Each named property is written in its own try block, so a rejected value drops only
             // that property. The remaining properties are still copied and the method still
             // returns true.
@@ -654,7 +653,7 @@ namespace PrinoVex.Recovery.Email
             {
                 // The clip and common start and end times use the same 4500 "no date" value as the
                 // standard date fields.
-                if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ClipStart != OutlookItem.NoDate)
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040"] = apptItem.ClipStart;
                 }
@@ -664,7 +663,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ClipEnd != OutlookItem.NoDate)
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040"] = apptItem.ClipEnd;
                 }
@@ -684,7 +683,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.CommonStart != OutlookItem.NoDate)
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040"] = apptItem.CommonStart;
                 }
@@ -694,7 +693,7 @@ namespace PrinoVex.Recovery.Email
             }
             try
             {
-                if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.CommonEnd != OutlookItem.NoDate)
                 {
                     ((IRDOAppointmentItem)rdoAppObj)["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040"] = apptItem.CommonEnd;
                 }

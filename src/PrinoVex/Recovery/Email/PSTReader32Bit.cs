@@ -1,7 +1,6 @@
 namespace PrinoVex.Recovery.Email
 {
     using System;
-    using System.Globalization;
     using System.Text;
 
     using Redemption;
@@ -15,7 +14,7 @@ namespace PrinoVex.Recovery.Email
         public override bool EmailItemToRDOMail(EmailItem p_EmailItemObj, ref RDOMail p_RDOMailObj, bool p_bIsDraft)
         {
             // Returns false without touching the target when the source or the target is null.
-            if (p_EmailItemObj == null || p_EmailItemObj == null || p_RDOMailObj == null)
+            if (p_EmailItemObj == null || p_RDOMailObj == null)
             {
                 return false;
             }
@@ -59,9 +58,9 @@ namespace PrinoVex.Recovery.Email
                                 // and may or may not be set.
                                 if (objEmailAttachment.IsEmbedded == true && objEmailAttachment.EmbeddedMessage != null)
                                 {
-                                    int iFormat = 4;
-                                    object p_objObject = p_RDOMailObj;
-                                    MapToRDOEmbeddedAttachmentObject(iFormat, ref p_objObject, ref objRdoAttachment, objEmailAttachment);
+                                    int iParentKind = 4;
+                                    object objParentItem = p_RDOMailObj;
+                                    MapToRDOEmbeddedAttachmentObject(iParentKind, ref objParentItem, ref objRdoAttachment, objEmailAttachment);
                                     continue;
                                 }
 
@@ -98,7 +97,7 @@ namespace PrinoVex.Recovery.Email
                                 // HTML body, or when there is no HTML body to check against. An
                                 // attachment whose ContentID is absent from the HTML stays a
                                 // normal attachment and is not hidden.
-                                if (p_EmailItemObj.m_HTMLBody == null || (p_EmailItemObj.m_HTMLBody != null && p_EmailItemObj.m_HTMLBody.IndexOf(objEmailAttachment.ContentID) != -1))
+                                if (p_EmailItemObj.m_HTMLBody == null || p_EmailItemObj.m_HTMLBody.IndexOf(objEmailAttachment.ContentID) != -1)
                                 {
                                     bIsContentIdFound = true;
                                     ++iContentIdCounter;
@@ -224,7 +223,7 @@ namespace PrinoVex.Recovery.Email
                     // re-encoded from that charset to UTF-8 before HTMLBody is set. An unknown
                     // charset name makes GetEncoding throw, and the catch below only logs it.
                     if (p_EmailItemObj.InternetCodepage == 0 && charset != "")// internetCodepage is not proper in many emails.
-                        p_RDOMailObj.HTMLBody = System.Text.UTF8Encoding.UTF8.GetString(System.Text.UTF8Encoding.Convert(System.Text.Encoding.GetEncoding(charset), System.Text.UTF8Encoding.UTF8, p_EmailItemObj.ByteArrHtmlBody), 0, System.Text.UTF8Encoding.Convert(System.Text.Encoding.GetEncoding(charset), System.Text.UTF8Encoding.UTF8, p_EmailItemObj.ByteArrHtmlBody).Length);
+                        p_RDOMailObj.HTMLBody = Encoding.UTF8.GetString(Encoding.Convert(Encoding.GetEncoding(charset), Encoding.UTF8, p_EmailItemObj.ByteArrHtmlBody));
                     else if (p_EmailItemObj.InternetCodepage == 0 && p_EmailItemObj.ByteArrHtmlBody != null && p_EmailItemObj.ByteArrHtmlBody.Length > 0)
                     {
                         // With no codepage and no charset, the raw bytes are written straight to
@@ -270,10 +269,9 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReceivedOnBehalfOfName))
                     p_RDOMailObj.ReceivedOnBehalfOfName = p_EmailItemObj.ReceivedOnBehalfOfName;
 
-                // DateTime.Parse("1/1/4500 12:00:00 AM") serves as the "no date" marker, so dates
-                // equal to it are not copied. The parse uses the invariant culture, so every
-                // culture counts the same date as empty.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                // OutlookItem.NoDate (1/1/4500) serves as the "no date" marker, so dates equal to
+                // it are not copied.
+                if (p_EmailItemObj.ReceivedTime != OutlookItem.NoDate)
                     p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
 
                 if (p_EmailItemObj.RecipientReassignmentProhibited)
@@ -295,7 +293,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_EmailItemObj.ReminderTime != OutlookItem.NoDate)
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))
@@ -325,7 +323,7 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.Sent = true;
                 }
 
-                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_EmailItemObj.SentOn != OutlookItem.NoDate)
                    p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.SentOnBehalfOfEmailAddress))

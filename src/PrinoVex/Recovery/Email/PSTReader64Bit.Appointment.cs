@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Linq;
 using System.Runtime.CompilerServices;
 
@@ -69,9 +68,9 @@ namespace PrinoVex.Recovery.Email
                             {
                                 // 2 is passed as the parent type for an appointment. Its meaning
                                 // is defined by MapToRDOEmbeddedAttachmentObject.
-                                int iParentType = 2;
-                                object objParentItem = rdoAppObj as object;
-                                MapToRDOEmbeddedAttachmentObject(iParentType, ref objParentItem, ref objRdoAttach, fileAttach);
+                                int iParentKind = 2;
+                                object objParentItem = rdoAppObj;
+                                MapToRDOEmbeddedAttachmentObject(iParentKind, ref objParentItem, ref objRdoAttach, fileAttach);
                             }
                             else
                             {
@@ -106,7 +105,7 @@ namespace PrinoVex.Recovery.Email
                                     // the HTML body refers to that ID. It also counts when there
                                     // is no HTML body at all.
                                     if (apptItem.HTMLBody == null ||
-                                        (apptItem.HTMLBody != null && apptItem.HTMLBody.IndexOf(fileAttach.ContentID) != -1))
+                                        apptItem.HTMLBody.IndexOf(fileAttach.ContentID) != -1)
                                     {
                                         blnIsInlineImage = true;
                                         iInlineCount++;
@@ -210,9 +209,9 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.ConversationTopic = apptItem.ConversationTopic;
                 }
-                // 1/1/4500 is the marker for an unset date, and that value is never copied.
-                // DateTime.Parse reads it with the invariant culture.
-                if (apptItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                // 1/1/4500 (OutlookItem.NoDate) is the marker for an unset date, and that value
+                // is never copied.
+                if (apptItem.DeferredDeliveryTime != OutlookItem.NoDate)
                 {
                     rdoAppObj.DeferredDeliveryTime = apptItem.DeferredDeliveryTime;
                 }
@@ -225,11 +224,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.DownloadPictures = apptItem.DownloadPictures;
                 }
-                if (apptItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ExpiryTime != OutlookItem.NoDate)
                 {
                     rdoAppObj.ExpiryTime = apptItem.ExpiryTime;
                 }
-                if (apptItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.FlagDueBy != OutlookItem.NoDate)
                 {
                     rdoAppObj.FlagDueBy = apptItem.FlagDueBy;
                 }
@@ -332,7 +331,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.ReceivedOnBehalfOfName = apptItem.ReceivedOnBehalfOfName;
                 }
-                if (apptItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ReceivedTime != OutlookItem.NoDate)
                 {
                     rdoAppObj.ReceivedTime = apptItem.ReceivedTime;
                 }
@@ -348,34 +347,28 @@ namespace PrinoVex.Recovery.Email
                         long lFlag = 0;
                         // -1 is the role written for a recipient that matches none of the attendee
                         // lists.
-                        long tempValue = -1;// flag = -1 means non-significant
-                        DistListEntry objDistList = null;
+                        long lRecipientType = -1;// flag = -1 means non-significant
+                        DistListEntry objRecipient = null;
                         #region ----------- Recpt ---------------
-                        // These repeat the initial values above. The loop depends only on these
-                        // starting values.
-                        iRecipCnt = 0;
-                        lFlag = 0L;
-                        tempValue = -1L;//flag = -1 means non-significant
-                        objDistList = null;
                         for (iRecipCnt = 0; iRecipCnt < apptItem.Recipients.Count; iRecipCnt++)
                         {
-                            objDistList = (DistListEntry)(apptItem.Recipients)[iRecipCnt];
+                            objRecipient = apptItem.Recipients[iRecipCnt];
                             // flags holds a string of decimal digits. A null or non-numeric value
                             // counts as 0, so the recipient is still added.
-                            Int64.TryParse(objDistList.flags as string, out lFlag);
+                            Int64.TryParse(objRecipient.flags, out lFlag);
 
-                            rdoAppObj.Recipients.Add(objDistList.Name);
+                            rdoAppObj.Recipients.Add(objRecipient.Name);
                             // Recipients is 1-based, so the recipient just added at index
                             // iRecipCnt sits at iRecipCnt + 1. The new entry is assumed to land
                             // last, because each pass adds one in list order.
-                            rdoAppObj.Recipients[iRecipCnt + 1].Address = objDistList.EmailID;
+                            rdoAppObj.Recipients[iRecipCnt + 1].Address = objRecipient.EmailID;
                             //Validate, wheter the recipient type is DL
                             if ((lFlag & 2) == 2)
                             {
                                 rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FFD0003", lFlag);
-                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", objDistList.EmailID);
-                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", objDistList.Type);
-                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", objDistList.EntryID);
+                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", objRecipient.EmailID);
+                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", objRecipient.Type);
+                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", objRecipient.EntryID);
                             }
                             else
                             {
@@ -383,32 +376,32 @@ namespace PrinoVex.Recovery.Email
                                 // required gives 1, optional 2, resources 3. Matching is by
                                 // substring, so a name contained in a longer name also matches.
                                 // A recipient found in no list gets -1.
-                                tempValue = -1L;
-                                if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(objDistList.Name) != -1)
+                                lRecipientType = -1L;
+                                if (apptItem.RequiredAttendees != null && apptItem.RequiredAttendees.IndexOf(objRecipient.Name) != -1)
                                 {
-                                    tempValue = 1L;
+                                    lRecipientType = 1L;
                                 }
-                                else if (apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(objDistList.Name) != -1)
+                                else if (apptItem.OptionalAttendees != null && apptItem.OptionalAttendees.IndexOf(objRecipient.Name) != -1)
                                 {
-                                    tempValue = 2L;
+                                    lRecipientType = 2L;
                                 }
-                                else if (apptItem.Resources != null && apptItem.Resources.IndexOf(objDistList.Name) != -1)
+                                else if (apptItem.Resources != null && apptItem.Resources.IndexOf(objRecipient.Name) != -1)
                                 {
-                                    tempValue = 3L;
+                                    lRecipientType = 3L;
                                 }
-                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x0C150003", tempValue);
+                                rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x0C150003", lRecipientType);
 
-                                if (objDistList.EmailID != null)
+                                if (objRecipient.EmailID != null)
                                 {
-                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", objDistList.EmailID);
+                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3003001E", objRecipient.EmailID);
                                 }
-                                if (objDistList.Type != null)
+                                if (objRecipient.Type != null)
                                 {
-                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", objDistList.Type);
+                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x3002000A", objRecipient.Type);
                                 }
-                                if (objDistList.EntryID != null)
+                                if (objRecipient.EntryID != null)
                                 {
-                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", objDistList.EntryID);
+                                    rdoAppObj.Recipients[iRecipCnt + 1].set_Fields("http://schemas.microsoft.com/mapi/proptag/0x5FF70102", objRecipient.EntryID);
                                 }
                             }
                         }
@@ -452,11 +445,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.ReminderSoundFile = apptItem.ReminderSoundFile;
                 }
-                if (apptItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ReminderTime != OutlookItem.NoDate)
                 {
                     rdoAppObj.ReminderTime = apptItem.ReminderTime;
                 }
-                if (apptItem.ReplyTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.ReplyTime != OutlookItem.NoDate)
                 {
                     rdoAppObj.ReplyTime = apptItem.ReplyTime;
                 }
@@ -501,7 +494,7 @@ namespace PrinoVex.Recovery.Email
                     //olPrivate        The item has been marked as private. The corresponding 
                     //MAPI property value is 2.
                 }
-                if (apptItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.SentOn != OutlookItem.NoDate)
                 {
                     rdoAppObj.SentOn = apptItem.SentOn;
                 }
@@ -527,11 +520,11 @@ namespace PrinoVex.Recovery.Email
                 {
                     rdoAppObj.Duration = apptItem.Duration;
                 }
-                if (apptItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.Start != OutlookItem.NoDate)
                 {
                     rdoAppObj.Start = apptItem.Start;
                 }
-                if (apptItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (apptItem.End != OutlookItem.NoDate)
                 {
                     rdoAppObj.End = apptItem.End;
                 }
@@ -550,7 +543,7 @@ namespace PrinoVex.Recovery.Email
                     rdoAppObj.VotingResponse = apptItem.VotingResponse;
                 }
                 // Flags are always written, cast to long.
-                rdoAppObj.set_Fields(0x0E070003, (long)apptItem.Flags);
+                rdoAppObj.set_Fields(PropertyTagCollection.PR_MESSAGE_FLAGS, (long)apptItem.Flags);
 
                 #region ----------Appt PROPS ---------
                 // Each named property below has its own try block, so one failing property is
@@ -699,7 +692,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //ClipStart
-                    if (apptItem.ClipStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                    if (apptItem.ClipStart != OutlookItem.NoDate)
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82350040", apptItem.ClipStart);
                 }
                 catch (Exception Ex)
@@ -710,7 +703,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //ClipEnd
-                    if (apptItem.ClipEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                    if (apptItem.ClipEnd != OutlookItem.NoDate)
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/82360040", apptItem.ClipEnd);
                 }
                 catch (Exception Ex)
@@ -732,7 +725,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //CommonStart
-                    if (apptItem.CommonStart != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                    if (apptItem.CommonStart != OutlookItem.NoDate)
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85160040", apptItem.CommonStart);
                 }
                 catch (Exception Ex)
@@ -743,7 +736,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     //CommonEnd
-                    if (apptItem.CommonEnd != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                    if (apptItem.CommonEnd != OutlookItem.NoDate)
                         rdoAppObj.set_Fields("http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85170040", apptItem.CommonEnd);
                 }
                 catch (Exception Ex)

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.IO;
 using System.Diagnostics;
 using Redemption;
@@ -22,9 +21,9 @@ namespace PrinoVex.Recovery.Email
                 return false;
 
             RDOAttachment rdoAtt = null;
-            int index;
-            bool bAttached;
-            int i;
+            int iParentKind;
+            bool bIsInline;
+            int iInlineCount;
             string strFilePath;
             FileStream fStream;
             BinaryWriter bw;
@@ -39,10 +38,8 @@ namespace PrinoVex.Recovery.Email
                 if (p_ContactItemObj.AlternateRecipientAllowed)
                     rdoContObj.AlternateRecipientAllowed = p_ContactItemObj.AlternateRecipientAllowed;
 
-                // 1/1/4500 midnight marks an unset date in the source. DateTime.Parse uses the
-                // invariant culture, so this date string is read the same way under every
-                // culture.
-                if (p_ContactItemObj.Anniversary != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                // 1/1/4500 midnight (OutlookItem.NoDate) marks an unset date in the source.
+                if (p_ContactItemObj.Anniversary != OutlookItem.NoDate)
                     rdoContObj.Anniversary = p_ContactItemObj.Anniversary;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.AssistantName))
@@ -54,8 +51,8 @@ namespace PrinoVex.Recovery.Email
                 if (p_ContactItemObj.Attachments != null && p_ContactItemObj.Attachments.Count > 0)
                 {
                     rdoAtt = null;
-                    bAttached = false;
-                    i = 0;
+                    bIsInline = false;
+                    iInlineCount = 0;
 
                     foreach (Attachment objAtt in p_ContactItemObj.Attachments)
                     {
@@ -177,27 +174,27 @@ namespace PrinoVex.Recovery.Email
                                             rdoAtt[0x3712001E] = objAtt.ContentID;
 
                                         if (objAtt.AttachmentContactPhoto)
-                                            rdoAtt[0x7FFF000B] = objAtt.AttachmentContactPhoto;
+                                            rdoAtt[PropertyTagCollection.PR_ATTACHMENT_CONTACTPHOTO] = objAtt.AttachmentContactPhoto;
 
                                         // The link id is copied only with the photo flag set and
                                         // only when it is not negative.
                                         if (objAtt.AttachmentContactPhoto && objAtt.AttachmentLinkID >= 0)
-                                            rdoAtt[0x7FFA0003] = objAtt.AttachmentLinkID;
+                                            rdoAtt[PropertyTagCollection.PR_ATTACHMENT_LINKID] = objAtt.AttachmentLinkID;
                                     }
                                     #endregion
                                 }
                                 else if (objAtt.IsEmbedded && objAtt.EmbeddedMessage != null)
                                 {
-                                    // Embedded messages are handed off with index 1; the contact
+                                    // Embedded messages are handed off with parent kind 1; the contact
                                     // is passed as object because the helper takes a ref object.
-                                    index = 1;
+                                    iParentKind = 1;
                                     object objContactItem = rdoContObj;
-                                    this.MapToRDOEmbeddedAttachmentObject(index, ref objContactItem, ref rdoAtt, objAtt);
+                                    this.MapToRDOEmbeddedAttachmentObject(iParentKind, ref objContactItem, ref rdoAtt, objAtt);
                                 }
                                 else
                                 {
                                     rdoAtt = rdoContObj.Attachments.Add(objAtt.AsArray, objAtt.Type, objAtt.Position, objAtt.DisplayName);
-                                    bAttached = false;
+                                    bIsInline = false;
 
                                     if (!string.IsNullOrEmpty(objAtt.DisplayName))
                                         rdoAtt.DisplayName = objAtt.DisplayName;
@@ -214,24 +211,24 @@ namespace PrinoVex.Recovery.Email
                                     if (!string.IsNullOrEmpty(objAtt.ContentID))
                                     {
                                         rdoAtt[0x3712001E] = objAtt.ContentID;
-                                        // An attachment counts toward i when it has a Content-ID
+                                        // An attachment counts toward iInlineCount when it has a Content-ID
                                         // and either there is no HTML body or the body refers to
-                                        // that id. Only this branch increments i, so photos and
+                                        // that id. Only this branch increments iInlineCount, so photos and
                                         // embedded messages never count.
-                                        if ((p_ContactItemObj.HTMLBody == null) || (p_ContactItemObj.HTMLBody != null && (p_ContactItemObj.HTMLBody.IndexOf(objAtt.ContentID) != -1)))
+                                        if ((p_ContactItemObj.HTMLBody == null) || (p_ContactItemObj.HTMLBody.IndexOf(objAtt.ContentID) != -1))
                                         {
-                                            bAttached = true;
-                                            i++;
+                                            bIsInline = true;
+                                            iInlineCount++;
                                         }
                                     }
 
                                     // Hidden is copied only for attachments counted above as
                                     // referenced from the HTML body.
-                                    if (bAttached && objAtt.Hidden)
+                                    if (bIsInline && objAtt.Hidden)
                                         rdoAtt.Hidden = objAtt.Hidden;
 
                                     if (objAtt.AttachmentContactPhoto)
-                                        rdoAtt[0x7FFF000B] = objAtt.AttachmentContactPhoto;
+                                        rdoAtt[PropertyTagCollection.PR_ATTACHMENT_CONTACTPHOTO] = objAtt.AttachmentContactPhoto;
 
                                     // Only this branch calls Save on the new attachment.
                                     rdoAtt.Save();
@@ -262,10 +259,10 @@ namespace PrinoVex.Recovery.Email
                     try
                     {
                         // The named flag is set only when every source attachment was counted as
-                        // referenced from the HTML body. For example 3 attachments with i == 3
-                        // sets it; one photo among them keeps i below the count. A failure here is
+                        // referenced from the HTML body. For example 3 attachments with iInlineCount == 3
+                        // sets it; one photo among them keeps iInlineCount below the count. A failure here is
                         // ignored.
-                        if (i == p_ContactItemObj.Attachments.Count)
+                        if (iInlineCount == p_ContactItemObj.Attachments.Count)
                             rdoContObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/8514000B"] = true;
                     }
                     catch (Exception)
@@ -283,7 +280,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.BillingInformation))
                     rdoContObj.BillingInformation = p_ContactItemObj.BillingInformation;
 
-                if (p_ContactItemObj.Birthday != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.Birthday != OutlookItem.NoDate)
                     rdoContObj.Birthday = p_ContactItemObj.Birthday;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Body))
@@ -389,7 +386,7 @@ namespace PrinoVex.Recovery.Email
                     }
                 }
 
-                if (p_ContactItemObj.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.DeferredDeliveryTime != OutlookItem.NoDate)
                     rdoContObj.DeferredDeliveryTime = p_ContactItemObj.DeferredDeliveryTime;
 
                 if (p_ContactItemObj.DeleteAfterSubmit)
@@ -437,7 +434,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.Email3EntryID))
                     rdoContObj.Email3EntryID = p_ContactItemObj.Email3EntryID;
 
-                if (p_ContactItemObj.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.ExpiryTime != OutlookItem.NoDate)
                     rdoContObj.ExpiryTime = p_ContactItemObj.ExpiryTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FileAs))
@@ -446,7 +443,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.FirstName))
                     rdoContObj.FirstName = p_ContactItemObj.FirstName;
 
-                if (p_ContactItemObj.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.FlagDueBy != OutlookItem.NoDate)
                     rdoContObj.FlagDueBy = p_ContactItemObj.FlagDueBy;
 
                 // Only flag icon values 1 to 6 are copied.
@@ -650,7 +647,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReceivedOnBehalfOfName))
                     rdoContObj.ReceivedOnBehalfOfName = p_ContactItemObj.ReceivedOnBehalfOfName;
 
-                if (p_ContactItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.ReceivedTime != OutlookItem.NoDate)
                     rdoContObj.ReceivedTime = p_ContactItemObj.ReceivedTime;
 
                 if (p_ContactItemObj.RecipientReassignmentProhibited)
@@ -675,7 +672,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_ContactItemObj.ReminderSoundFile))
                     rdoContObj.ReminderSoundFile = p_ContactItemObj.ReminderSoundFile;
 
-                if (p_ContactItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.ReminderTime != OutlookItem.NoDate)
                     rdoContObj.ReminderTime = p_ContactItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.RTFBody))
@@ -702,7 +699,7 @@ namespace PrinoVex.Recovery.Email
                 if (p_ContactItemObj.Sensitivity >= 0 && p_ContactItemObj.Sensitivity < 4)
                     rdoContObj.Sensitivity = p_ContactItemObj.Sensitivity;
 
-                if (p_ContactItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_ContactItemObj.SentOn != OutlookItem.NoDate)
                     rdoContObj.SentOn = p_ContactItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_ContactItemObj.SentOnBehalfOfEmailAddress))
@@ -787,7 +784,7 @@ namespace PrinoVex.Recovery.Email
                     rdoContObj.YomiLastName = p_ContactItemObj.YomiLastName;
 
                 // The raw flags are always written, even when zero.
-                rdoContObj[0x0E070003] = (long)p_ContactItemObj.Flags;
+                rdoContObj[PropertyTagCollection.PR_MESSAGE_FLAGS] = (long)p_ContactItemObj.Flags;
                 #endregion
 
                 #region Actual Custom Mapping
@@ -819,7 +816,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     if (p_ContactItemObj.ReminderMinutesBeforeStart > 0)
-                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85010003"] = (int)p_ContactItemObj.ReminderMinutesBeforeStart;
+                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85010003"] = p_ContactItemObj.ReminderMinutesBeforeStart;
                 }
                 catch (Exception ex)
                 {
@@ -830,7 +827,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     if (p_ContactItemObj.TaskMode > 0)
-                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85180003"] = (int)p_ContactItemObj.TaskMode;
+                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/85180003"] = p_ContactItemObj.TaskMode;
                 }
                 catch (Exception ex)
                 {
@@ -1006,7 +1003,7 @@ namespace PrinoVex.Recovery.Email
                 try
                 {
                     if (p_ContactItemObj.ContactCharSet > 0)
-                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/80230003"] = (int)p_ContactItemObj.ContactCharSet;
+                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/80230003"] = p_ContactItemObj.ContactCharSet;
                 }
                 catch (Exception ex)
                 {
@@ -1018,7 +1015,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     // Zero is a valid server index, so only negative values are skipped.
                     if (p_ContactItemObj.ConfDefServerIndex >= 0)
-                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/80570003"] = (int)p_ContactItemObj.ConfDefServerIndex;
+                        rdoContObj["http://schemas.microsoft.com/mapi/id/{00062004-0000-0000-C000-000000000046}/80570003"] = p_ContactItemObj.ConfDefServerIndex;
                 }
                 catch (Exception ex)
                 {

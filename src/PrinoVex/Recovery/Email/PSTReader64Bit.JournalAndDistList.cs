@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.Runtime.InteropServices;
 using Microsoft.Win32;
 using System.Runtime.CompilerServices;
@@ -69,12 +68,12 @@ namespace PrinoVex.Recovery.Email
                             // attachment from AsArray.
                             if (attachmentObj.IsEmbedded && attachmentObj.EmbeddedMessage != null)
                             {
-                                int nType = 13;
-                                object RDOEmbeddedAttachmentObject = rdoJrnlObj;
+                                int iParentKind = 13;
+                                object objParentItem = rdoJrnlObj;
                                 // rdoAttachmentObj is passed by ref, so whatever object this call
                                 // leaves in it is released by the finally block, even though the
                                 // loop continues right after.
-                                MapToRDOEmbeddedAttachmentObject(nType, ref RDOEmbeddedAttachmentObject, ref rdoAttachmentObj, attachmentObj);
+                                MapToRDOEmbeddedAttachmentObject(iParentKind, ref objParentItem, ref rdoAttachmentObj, attachmentObj);
                                 continue;
                             }
                             rdoAttachmentObj = rdoJrnlObj.Attachments.Add(attachmentObj.AsArray, attachmentObj.Type, attachmentObj.Position, attachmentObj.DisplayName);
@@ -106,7 +105,7 @@ namespace PrinoVex.Recovery.Email
                                 // ID counts as inline. Otherwise it counts only if its content ID
                                 // appears somewhere in the HTML text; this is a plain substring
                                 // match.
-                                if (JrnlItem.HTMLBody == null || (JrnlItem.HTMLBody != null && JrnlItem.HTMLBody.IndexOf(attachmentObj.ContentID) != -1))
+                                if (JrnlItem.HTMLBody == null || JrnlItem.HTMLBody.IndexOf(attachmentObj.ContentID) != -1)
                                 {
                                     IsInlineAttachment = true;
                                     iInlineImageCount++;
@@ -219,12 +218,11 @@ namespace PrinoVex.Recovery.Email
                     rdoJrnlObj.ConversationTopic = JrnlItem.ConversationTopic;
                 }
                 //DeferredDeliveryTime
-                if (JrnlItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.DeferredDeliveryTime != OutlookItem.NoDate)
                 {
                     // Date properties are copied only when they differ from this sentinel, which
                     // marks "no date" in the source; with the sentinel, the target keeps its own
-                    // default. The string is parsed with the invariant culture each time; the 1/1
-                    // day and month read the same either way round.
+                    // default.
                     rdoJrnlObj.DeferredDeliveryTime = JrnlItem.DeferredDeliveryTime;
                 }
 
@@ -271,13 +269,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ExpiryTime
-                if (JrnlItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.ExpiryTime != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.ExpiryTime = JrnlItem.ExpiryTime;
                 }
 
                 //FlagDueBy
-                if (JrnlItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.FlagDueBy != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.FlagDueBy = JrnlItem.FlagDueBy;
                 }
@@ -375,7 +373,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReceivedTime
-                if (JrnlItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.ReceivedTime != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.ReceivedTime = JrnlItem.ReceivedTime;
                 }
@@ -417,7 +415,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReminderTime
-                if (JrnlItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.ReminderTime != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.ReminderTime = JrnlItem.ReminderTime;
                 }
@@ -460,7 +458,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //SentOn
-                if (JrnlItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.SentOn != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.SentOn = JrnlItem.SentOn;
                 }
@@ -490,13 +488,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //Start
-                if (JrnlItem.Start != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.Start != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.Start = JrnlItem.Start;
                 }
 
                 //End
-                if (JrnlItem.End != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (JrnlItem.End != OutlookItem.NoDate)
                 {
                     rdoJrnlObj.End = JrnlItem.End;
                 }
@@ -726,7 +724,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //DeferredDeliveryTime
-                if (distListItem.DeferredDeliveryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.DeferredDeliveryTime != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.DeferredDeliveryTime = distListItem.DeferredDeliveryTime;
                 }
@@ -750,13 +748,13 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ExpiryTime
-                if (distListItem.ExpiryTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.ExpiryTime != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.ExpiryTime = distListItem.ExpiryTime;
                 }
 
                 //FlagDueBy
-                if (distListItem.FlagDueBy != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.FlagDueBy != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.FlagDueBy = distListItem.FlagDueBy;
                 }
@@ -864,7 +862,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReceivedTime
-                if (distListItem.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.ReceivedTime != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.ReceivedTime = distListItem.ReceivedTime;
                 }
@@ -905,7 +903,7 @@ namespace PrinoVex.Recovery.Email
                 }
 
                 //ReminderTime
-                if (distListItem.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.ReminderTime != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.ReminderTime = distListItem.ReminderTime;
                 }
@@ -950,7 +948,7 @@ namespace PrinoVex.Recovery.Email
                 rdoDistLstObj.Sent = true;
 
                 //SentOn
-                if (distListItem.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (distListItem.SentOn != OutlookItem.NoDate)
                 {
                     rdoDistLstObj.SentOn = distListItem.SentOn;
                 }

@@ -1,5 +1,4 @@
 using System;
-using System.Globalization;
 using System.ComponentModel;
 using System.Data;
 using System.Diagnostics;
@@ -34,7 +33,7 @@ namespace PrinoVex.Recovery.Email
         public override bool EmailItemToRDOMail(EmailItem p_EmailItemObj, ref RDOMail p_RDOMailObj, bool p_bIsDraft)
         {
             // Any null argument makes the method return false without touching the target mail.
-            if ((p_EmailItemObj == null) || (p_EmailItemObj == null) || (p_RDOMailObj == null))
+            if ((p_EmailItemObj == null) || (p_RDOMailObj == null))
             {
                 return false;
             }
@@ -52,7 +51,7 @@ namespace PrinoVex.Recovery.Email
                 {
                     RDOAttachment objRDOAttachment = null;
                     bool bContentIDIsPresent = false;
-                    int iContenIDInHtml = 0;
+                    int iContentIDInHtml = 0;
 	                
                     foreach (Attachment objAttachment in p_EmailItemObj.Attachments)
                     {
@@ -70,12 +69,12 @@ namespace PrinoVex.Recovery.Email
                                 // holds.
                                 if (objAttachment.IsEmbedded && objAttachment.EmbeddedMessage != null )
                                 {
-                                    // The type value 4 is passed as is to the embedded-attachment
+                                    // The parent kind 4 (mail) is passed as is to the embedded-attachment
                                     // mapper. Redemption's Add is given the mail as a boxed object
                                     // reference.
-                                    int iEmbeddedAttachType = 4;
-                                    object obj = p_RDOMailObj;
-                                    MapToRDOEmbeddedAttachmentObject(iEmbeddedAttachType, ref obj, ref objRDOAttachment, objAttachment);
+                                    int iParentKind = 4;
+                                    object objParentItem = p_RDOMailObj;
+                                    MapToRDOEmbeddedAttachmentObject(iParentKind, ref objParentItem, ref objRDOAttachment, objAttachment);
                                     continue;
                                 }
                                 else
@@ -107,10 +106,10 @@ namespace PrinoVex.Recovery.Email
                                 // An attachment counts as referenced when there is no HTML body at
                                 // all, or when its content ID appears anywhere in the HTML body as
                                 // a plain substring.
-                                if (p_EmailItemObj.HTMLBody == null || (p_EmailItemObj.HTMLBody != null && p_EmailItemObj.HTMLBody.IndexOf(objAttachment.ContentID) != -1))
+                                if (p_EmailItemObj.HTMLBody == null || p_EmailItemObj.HTMLBody.IndexOf(objAttachment.ContentID) != -1)
                                 {
                                     bContentIDIsPresent = true;
-                                    iContenIDInHtml++;
+                                    iContentIDInHtml++;
                                 }
                             }
 
@@ -156,9 +155,9 @@ namespace PrinoVex.Recovery.Email
                     try
                     {
                         // The named property below is set only when every attachment's content ID
-                        // was counted in iContenIDInHtml, and a failure to set it is ignored so
+                        // was counted in iContentIDInHtml, and a failure to set it is ignored so
                         // the rest of the message still converts.
-                        if (iContenIDInHtml == p_EmailItemObj.Attachments.Count)
+                        if (iContentIDInHtml == p_EmailItemObj.Attachments.Count)
                         {
                             p_RDOMailObj["http://schemas.microsoft.com/mapi/id/{00062008-0000-0000-C000-000000000046}/8514000B"] = true;
                         }
@@ -277,7 +276,7 @@ namespace PrinoVex.Recovery.Email
                     p_RDOMailObj.ReceivedOnBehalfOfName = p_EmailItemObj.ReceivedOnBehalfOfName;
 
                 // Dates equal to the sentinel value parsed here count as unset and are not copied.
-                if (p_EmailItemObj.ReceivedTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_EmailItemObj.ReceivedTime != OutlookItem.NoDate)
                     p_RDOMailObj.ReceivedTime = p_EmailItemObj.ReceivedTime;
 
                 if (p_EmailItemObj.RecipientReassignmentProhibited)
@@ -299,7 +298,7 @@ namespace PrinoVex.Recovery.Email
                 if (!string.IsNullOrEmpty(p_EmailItemObj.ReminderSoundFile))
                     p_RDOMailObj.ReminderSoundFile = p_EmailItemObj.ReminderSoundFile;
 
-                if (p_EmailItemObj.ReminderTime != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_EmailItemObj.ReminderTime != OutlookItem.NoDate)
                     p_RDOMailObj.ReminderTime = p_EmailItemObj.ReminderTime;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.RTFBody))
@@ -324,7 +323,7 @@ namespace PrinoVex.Recovery.Email
                 if (!p_bIsDraft)
                     p_RDOMailObj.Sent = true;
 
-                if (p_EmailItemObj.SentOn != DateTime.Parse("1/1/4500 12:00:00 AM", CultureInfo.InvariantCulture))
+                if (p_EmailItemObj.SentOn != OutlookItem.NoDate)
                     p_RDOMailObj.SentOn = p_EmailItemObj.SentOn;
 
                 if (!string.IsNullOrEmpty(p_EmailItemObj.SentOnBehalfOfEmailAddress))

@@ -326,15 +326,15 @@ namespace PrinoVex.Recovery.PST
         {
             int iCounter = 0;
             bool bFlag = true;
-            System.Text.RegularExpressions.Regex simpleRegexObj = new System.Text.RegularExpressions.Regex(@"(Recovered folder )[0-9]*");
-            System.Text.RegularExpressions.Regex regRegexObj = new System.Text.RegularExpressions.Regex(@"(Orphan folder )[0-9]*");
+            System.Text.RegularExpressions.Regex recoveredFolderRegexObj = new System.Text.RegularExpressions.Regex(@"(Recovered folder )[0-9]*");
+            System.Text.RegularExpressions.Regex orphanFolderRegexObj = new System.Text.RegularExpressions.Regex(@"(Orphan folder )[0-9]*");
 
             try
             {
                 if (p_ParentFolderObj != null && !string.IsNullOrEmpty(p_ParentFolderObj.Name))
                 {
-                    if (simpleRegexObj.Match(p_ParentFolderObj.Name).Success
-                        || regRegexObj.Match(p_ParentFolderObj.Name).Success)
+                    if (recoveredFolderRegexObj.Match(p_ParentFolderObj.Name).Success
+                        || orphanFolderRegexObj.Match(p_ParentFolderObj.Name).Success)
                     {
                         bFlag = false;
                         iCounter = 0;
@@ -390,7 +390,6 @@ namespace PrinoVex.Recovery.PST
                     childFolderObj.TotalRecoverableEmails.ToString();
                     if (childFolderObj != null)
                     {
-                        imgTag = "";
                         imgTag = getFolderImageTag(childFolderObj);
                         if (!checkAnyValidFolder(childFolderObj))
                         {
@@ -605,7 +604,7 @@ namespace PrinoVex.Recovery.PST
                 System.Runtime.Serialization.IFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 formatter.Binder = new ScanBinder();
                 stream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.None);
-                int i = (int)formatter.Deserialize(stream);
+                int iFileFormat = (int)formatter.Deserialize(stream);
                 pstReaderObj = (PSTReaderManager)formatter.Deserialize(stream);
             }
             catch (Exception ex)
@@ -758,32 +757,32 @@ namespace PrinoVex.Recovery.PST
                     return;
                 }
 
-                SpiltBySize size = new SpiltBySize();
-                size.ShowDialog(this);
+                SpiltBySize splitBySizeDialogObj = new SpiltBySize();
+                splitBySizeDialogObj.ShowDialog(this);
 
-                if ((SpiltBySize.PSTSize < 0) && size.m_bIsCancled)
+                if ((SpiltBySize.PSTSize < 0) && splitBySizeDialogObj.m_bIsCancled)
                 {
                     return;
                 }
                 else if (SpiltBySize.PSTSize > 0)
                 {
-                    FolderBrowserDialog selectPSTl = new FolderBrowserDialog();
-                    selectPSTl.RootFolder = Environment.SpecialFolder.MyComputer;
-                    selectPSTl.ShowNewFolderButton = true;
-                    if (selectPSTl.ShowDialog() == DialogResult.OK)
+                    FolderBrowserDialog selectFolderDialogObj = new FolderBrowserDialog();
+                    selectFolderDialogObj.RootFolder = Environment.SpecialFolder.MyComputer;
+                    selectFolderDialogObj.ShowNewFolderButton = true;
+                    if (selectFolderDialogObj.ShowDialog() == DialogResult.OK)
                     {
 
                         m_iSelectedOption = 2;
                         disableAllControls();
-                        m_objMainCntrl.RecoverAs(m_iSelectedOption, selectPSTl.SelectedPath);
+                        m_objMainCntrl.RecoverAs(m_iSelectedOption, selectFolderDialogObj.SelectedPath);
                     }
                     else
                     {
                         enableAllControls();
                     }
 
-                    selectPSTl.Dispose();
-                    selectPSTl = null;
+                    selectFolderDialogObj.Dispose();
+                    selectFolderDialogObj = null;
                 }
                 else 
                 {
@@ -938,9 +937,7 @@ namespace PrinoVex.Recovery.PST
             m_bWorkInProgressFlag = false;
             if (m_objMainCntrl != null)
             {
-                CancelExportEventArgs cancelEventArg = new CancelExportEventArgs();
-
-                CancelExport(new object(), cancelEventArg);
+                CancelExport(new object(), new CancelExportEventArgs());
             }
             if (sender.ToString() != "Open")
             {
@@ -1620,7 +1617,7 @@ namespace PrinoVex.Recovery.PST
         {
             try
             {
-                bool bFlag = Util.CheckPrerequisite(new Requisite()
+                Util.CheckPrerequisite(new Requisite()
                 {
                     AccessToFileSystem = true,
                     Redemption = true,
@@ -1720,7 +1717,6 @@ namespace PrinoVex.Recovery.PST
                 Menu_SplitPST.Enabled = true;
                 Menu_ExportAsEML.Enabled = true;
                 Menu_ExportAsMSG.Enabled = true;
-                MenuItemSaveAs.Enabled = true;
                 Menu_Close.Enabled = true;
 
                 return true;
@@ -1818,15 +1814,15 @@ namespace PrinoVex.Recovery.PST
         {
             try
             {
-                string strRegisterProgramFile = null;
+                string strProgramFilesDir = null;
                 if (Directory.Exists("C:\\Program Files (x86)"))
                 {
-                    strRegisterProgramFile = "C:\\Program Files (x86)";
+                    strProgramFilesDir = "C:\\Program Files (x86)";
 
                 }
                 else
                 {
-                    strRegisterProgramFile = "C:\\Program Files";
+                    strProgramFilesDir = "C:\\Program Files";
                 }
 
                 try
@@ -1834,15 +1830,15 @@ namespace PrinoVex.Recovery.PST
 
 
 
-                    if (!File.Exists(strRegisterProgramFile + @"\Common Files\Common Apps\Redemption.dll"))
+                    if (!File.Exists(strProgramFilesDir + @"\Common Files\Common Apps\Redemption.dll"))
                     {
-                        if (!Directory.Exists(strRegisterProgramFile + @"\Common Files\Common Apps"))
+                        if (!Directory.Exists(strProgramFilesDir + @"\Common Files\Common Apps"))
                         {
-                            Directory.CreateDirectory(strRegisterProgramFile + @"\Common Files\Common Apps");
+                            Directory.CreateDirectory(strProgramFilesDir + @"\Common Files\Common Apps");
                         }
 
 
-                        File.Copy(strRegisterProgramFile + @"\" + Settings.GetSettingValue("AppName") + @"\Redemption.dll", strRegisterProgramFile + @"\Common Files\Common Apps\Redemption.dll");
+                        File.Copy(strProgramFilesDir + @"\" + Settings.GetSettingValue("AppName") + @"\Redemption.dll", strProgramFilesDir + @"\Common Files\Common Apps\Redemption.dll");
                     }
 
 

@@ -199,9 +199,9 @@ namespace PSTReaderLib
             {
                 byte[] arrPage = Read((long)p_ulOffset, 512);
                 int iCount = arrPage[Layout.PageCountOffset], iEntrySize = arrPage[Layout.PageCountOffset + 2], iLevel = arrPage[Layout.PageCountOffset + 3];
-                int iId = Layout.IdSize;
+                int iIdSize = Layout.IdSize;
                 if (arrPage[Layout.PageTypeOffset] != p_iType || arrPage[Layout.PageTypeOffset + 1] != p_iType || p_iDepth > 8
-                    || iEntrySize < 3 * iId || iCount * iEntrySize > Layout.PageCountOffset)
+                    || iEntrySize < 3 * iIdSize || iCount * iEntrySize > Layout.PageCountOffset)
                 {
                     throw new InvalidDataException("B-tree page at " + p_ulOffset + " is damaged.");
                 }
@@ -209,16 +209,16 @@ namespace PSTReaderLib
                 {
                     if (iLevel > 0)
                     {
-                        ReadPage(Layout.Id(arrPage, iOffset + 2 * iId), p_iType, p_iDepth + 1);
+                        ReadPage(Layout.Id(arrPage, iOffset + 2 * iIdSize), p_iType, p_iDepth + 1);
                     }
                     else if (p_iType == 0x81)
                     {
                         uint uiNid = (uint)Layout.Id(arrPage, iOffset);
-                        Nodes[uiNid] = new PSTNode(this, uiNid, Layout.Id(arrPage, iOffset + iId), Layout.Id(arrPage, iOffset + 2 * iId), BitConverter.ToUInt32(arrPage, iOffset + 3 * iId));
+                        Nodes[uiNid] = new PSTNode(this, uiNid, Layout.Id(arrPage, iOffset + iIdSize), Layout.Id(arrPage, iOffset + 2 * iIdSize), BitConverter.ToUInt32(arrPage, iOffset + 3 * iIdSize));
                     }
                     else
                     {
-                        m_dicBlocks[Layout.Id(arrPage, iOffset) & ~1UL] = new long[] { (long)Layout.Id(arrPage, iOffset + iId), BitConverter.ToUInt16(arrPage, iOffset + 2 * iId) };
+                        m_dicBlocks[Layout.Id(arrPage, iOffset) & ~1UL] = new long[] { (long)Layout.Id(arrPage, iOffset + iIdSize), BitConverter.ToUInt16(arrPage, iOffset + 2 * iIdSize) };
                     }
                 }
             }
@@ -259,18 +259,18 @@ namespace PSTReaderLib
             {
                 throw new InvalidDataException("Subnode block " + p_ulBid + " is damaged.");
             }
-            int iId = Layout.IdSize, iEntrySize = (arrBlock[1] == 0 ? 3 : 2) * iId;
+            int iIdSize = Layout.IdSize, iEntrySize = (arrBlock[1] == 0 ? 3 : 2) * iIdSize;
             for (int iCounter = 0; iCounter < BitConverter.ToUInt16(arrBlock, 2); iCounter++)
             {
                 int iOffset = Layout.SubnodeHeaderSize + iCounter * iEntrySize;
                 if (arrBlock[1] == 0)
                 {
                     uint uiNid = (uint)Layout.Id(arrBlock, iOffset);
-                    p_dicNodes[uiNid] = new PSTNode(this, uiNid, Layout.Id(arrBlock, iOffset + iId), Layout.Id(arrBlock, iOffset + 2 * iId), 0);
+                    p_dicNodes[uiNid] = new PSTNode(this, uiNid, Layout.Id(arrBlock, iOffset + iIdSize), Layout.Id(arrBlock, iOffset + 2 * iIdSize), 0);
                 }
                 else
                 {
-                    AddSubnodes(Layout.Id(arrBlock, iOffset + iId), p_dicNodes, p_iDepth + 1);
+                    AddSubnodes(Layout.Id(arrBlock, iOffset + iIdSize), p_dicNodes, p_iDepth + 1);
                 }
             }
         }

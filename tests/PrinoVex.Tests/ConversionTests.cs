@@ -76,7 +76,7 @@ public class ConversionTests
 
         Assert.True(Reader(bits).AppointmentItemToRDOAppt(appt, ref rdo));
 
-        Assert.Equal(new object[] { "Plan", "Room 1", Sent, Sent.AddHours(1), rdoBusyStatus.olBusy, rdoMeetingStatus.olMeeting, 1L, true }, new object[] { rdo.Subject, rdo.Location, rdo.Start, rdo.End, rdo.BusyStatus, rdo.MeetingStatus, rdo[0x0E070003], rdo["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/8223000B"] });
+        Assert.Equal(new object[] { "Plan", "Room 1", Sent, Sent.AddHours(1), rdoBusyStatus.olBusy, rdoMeetingStatus.olMeeting, 1L, true }, new object[] { rdo.Subject, rdo.Location, rdo.Start, rdo.End, rdo.BusyStatus, rdo.MeetingStatus, rdo[PropertyTagCollection.PR_MESSAGE_FLAGS], rdo["http://schemas.microsoft.com/mapi/id/{00062002-0000-0000-C000-000000000046}/8223000B"] });
         Assert.Equal(3, rdo.Recipients.Count);
         Assert.Equal(new object[] { "Ann", "ann@x.org", 1L, "Bob", "bob@x.org", 2L }, new object[] { rdo.Recipients[1].Name, rdo.Recipients[1].Address, rdo.Recipients[1][0x0C150003], rdo.Recipients[2].Name, rdo.Recipients[2].Address, rdo.Recipients[2][0x0C150003] });
         // A distribution list recipient (flags bit 2) keeps its flags and gets no role.
@@ -120,7 +120,7 @@ public class ConversionTests
         Assert.Equal(new object[] { "Ann Lee", "ann@x.org", new DateTime(1990, 5, 6), rdoGender.olFemale, 1, DateTime.MinValue }, new object[] { rdo.FullName, rdo.Email1Address, rdo.Birthday, rdo.Gender, rdo.Importance, rdo.Anniversary });
         RDOAttachment photo = rdo.Attachments.Cast<RDOAttachment>().Single();
         Assert.Equal(new byte[] { 9, 8, 7 }, photo.AsArray);
-        Assert.Equal(true, photo[0x7FFF000B]);
+        Assert.Equal(true, photo[PropertyTagCollection.PR_ATTACHMENT_CONTACTPHOTO]);
         Assert.False(System.IO.File.Exists(System.IO.Path.Combine(System.IO.Path.GetTempPath(), "ContactPhoto.jpg")));
         Assert.Equal(new[] { "Shoe=42", "Pet=Cat" }, rdo.UserProperties.Cast<RDOUserProperty>().Select(p => p.Name + "=" + p.Value));
     }

@@ -230,11 +230,11 @@ public class MainControlTests : IDisposable
         Assert.False(Field<ToolStripItem>("MenuItem_SaveAsPST").Enabled);
         Assert.Equal("Export completed successfully.", Field<ToolStripItem>("progressStatusLabel").Text);
         Assert.Equal("2", (string)XElement.Load(strPst).Attribute("Format"));
-        RDOFolder objTop = (RDOFolder)new RDOSession().LogonPstStore(strPst).IPMRootFolder.Folders[1];
+        RDOFolder objTop = new RDOSession().LogonPstStore(strPst).IPMRootFolder.Folders[1];
         Assert.Equal(new[] { "Top of Personal Folders:0", "Top of Personal Folders/Drafts:6", "Top of Personal Folders/Sent Messages:11" }, StorePaths(objTop.m_objStore.IPMRootFolder, ""));
-        Assert.All(((RDOFolder)objTop.Folders[1]).Items.Cast<RDOMail>(), m => Assert.False(m.Sent));
-        Assert.All(((RDOFolder)objTop.Folders[2]).Items.Cast<RDOMail>(), m => Assert.True(m.Sent));
-        Assert.Contains("Release 9.1.3", ((RDOFolder)objTop.Folders[2]).Items.Cast<RDOMail>().Select(m => m.Subject));
+        Assert.All(objTop.Folders[1].Items.Cast<RDOMail>(), m => Assert.False(m.Sent));
+        Assert.All(objTop.Folders[2].Items.Cast<RDOMail>(), m => Assert.True(m.Sent));
+        Assert.Contains("Release 9.1.3", objTop.Folders[2].Items.Cast<RDOMail>().Select(m => m.Subject));
     }
 
     [Fact]
@@ -249,7 +249,7 @@ public class MainControlTests : IDisposable
 
         string[] arrStores = Directory.GetFiles(m_strTemp, "support_*.pst").OrderBy(f => f.Length).ThenBy(f => f, StringComparer.Ordinal).ToArray();
         Assert.True(arrStores.Length >= 2);
-        Assert.Equal(11, arrStores.Sum(f => ((RDOFolder)new RDOSession().LogonPstStore(f).IPMRootFolder.Folders[1].Folders[1]).Items.Count));
+        Assert.Equal(11, arrStores.Sum(f => new RDOSession().LogonPstStore(f).IPMRootFolder.Folders[1].Folders[1].Items.Count));
         Assert.All(arrStores.Take(arrStores.Length - 1), f => Assert.InRange(new FileInfo(f).Length, 20000, 40000));
     }
 
